@@ -1,0 +1,66 @@
+using System;
+using System.Web.UI;
+using Welririx.Core;
+using Welririx.Core.Server;
+using Welririx.Core.Data;
+using Welririx.Core.Data.Paging;
+using Welririx.UI.Data;
+using Welririx.Core.ServerApplication;
+using Welririx.UI.Web.Controls;
+using Welririx.Core.Business;
+using Welririx.Core.Data.SQL;
+using Welririx.UI.Web;
+
+
+
+namespace Welririx.CDR.CodeEnforcement
+{
+   /// <summary>
+   /// Code-behind for the fee adjustment detail page; the header title comes from the
+   /// "EditFeeTitle" string in the resource file.
+   /// </summary>
+   public class CaseAdjustFeeDetail : Welririx.UI.Web.Controls.Page
+   {
+      protected Welririx.UI.Web.Controls.GroupBox gbFeeRefund;
+      protected Welririx.UI.Web.Controls.EditBox ebFeeDescription;
+      protected Welririx.UI.Web.Controls.NavigationBar nbAdjustFee;
+      protected Welririx.UI.Web.Controls.EditBox ebQtyDecVal;
+      protected Welririx.UI.Web.Controls.EditBox ebValueDecVal;
+      protected Welririx.UI.Web.Controls.EditBox ebFeeAmount;
+      protected Welririx.UI.Web.Controls.EditBox ebDestBudgetNo;
+      protected Welririx.UI.Web.Controls.HTMLComments ebComments;
+
+      private void Page_Load(object sender, EventArgs e)
+      {
+      }
+
+      protected override void OnInit(EventArgs e)
+      {
+         //
+         // CODEGEN: This call is required by the ASP.NET Web Form Designer.
+         //
+         InitializeComponent();
+         // InitializeComponent runs before base.OnInit so the header title and the Load handler
+         // are set before the base page initializes.
+         base.OnInit(e);
+      }
+
+      /// <summary>
+      ///		Required method for Designer support - do not modify
+      ///		the contents of this method with the code editor.
+      /// </summary>
+      private void InitializeComponent()
+      {
+         string tmpKey;
+         tmpKey="EditFeeTitle";
+         string tmpResFile;
+         tmpResFile="Welririx.CDR";
+         string localizedString = "";
+         
+         Welririx.Core.ServerApplication.Strings.LoadStringFromResourceFile(ref localizedString, tmpKey, tmpResFile);
+         
+         base.HeaderTitle = localizedString;
+         this.Load += new System.EventHandler(this.Page_Load);
+      }
+   }
+}
