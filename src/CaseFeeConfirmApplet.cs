@@ -8,7 +8,6 @@ using Welririx.Core.Data;
 using Welririx.Core.Business;
 using Welririx.Core.Data.Paging;
 using Welririx.UI.Web;
-using Welririx.Core.ServerApplication;
 using System.Data;
 using System.Data.Common;
 using Welririx.UI.Data;

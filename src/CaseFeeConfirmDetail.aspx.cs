@@ -6,7 +6,6 @@ using Welririx.Core.Server;
 using Welririx.Core.Data;
 using Welririx.Core.Data.Paging;
 using Welririx.UI.Data;
-using Welririx.Core.ServerApplication;
 using Welririx.UI.Web.Controls;
 using Welririx.Core.Business;
 using Welririx.Core.Data.SQL;

@@ -1,0 +1,196 @@
+using System;
+using System.Collections;
+using System.Data;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data.Paging;
+
+namespace Welririx.CDR
+{
+	/// <summary>
+	/// The application behind a case: its totals and balances, summed from the ledger, and the
+	/// queries that fill the fee and payment grids (columns named as the grids bind them).
+	/// </summary>
+	[Serializable]
+	public class Application : BusinessComponent, IApplication
+	{
+		private const string FeeColumns = "f.ApplicationFeeKey AS \"Fee.ApplicationFeeKey\", t.FeeCode AS \"Fee.FeeCode\", t.FeeDescription AS \"Fee.FeeDescription\", "
+			+ "t.FeeGroupCode AS \"Fee.FeeGroup\", f.FeeTypeKey AS \"Fee.FeeType\", t.BudgetNumber AS \"Fee.BudgetNumber\", f.TotalAmount AS \"Fee.TotalCharged\", ";
+		private const string FeeBalance = "(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Fee' AND x.ApplicationFeeKey = f.ApplicationFeeKey)";
+		private const string FeeFrom = " FROM Fee f JOIN FeeType t ON t.FeeTypeKey = f.FeeTypeKey WHERE f.ApplicationKey = @p0 ";
+
+		public Application() { RefundKeysBilling = ""; CDRProductFamily = CDRProductFamily.CodeEnforcement; }
+
+		public override object PrimaryKey { get { return ApplicationKey; } set { ApplicationKey = Convert.ToInt32(value); } }
+
+		public int ApplicationKey { get; set; }
+		/// <summary>The billing account; 0 when the application has none.</summary>
+		public int Account { get; set; }
+		public int BillTypeKey { get; private set; }
+		public CDRProductFamily CDRProductFamily { get; private set; }
+		/// <summary>The billing deposit transactions of the last deposit refund; none without billing.</summary>
+		public string RefundKeysBilling { get; private set; }
+
+		/// <summary>The overpayment credit available, as a positive amount.</summary>
+		public decimal TotalOverpayments { get { return -Ledger.Credit(ApplicationKey); } }
+		public decimal TotalDeposits { get { return Ledger.Sum("Ledger = 'Deposit' AND ApplicationKey = @p0", ApplicationKey); } }
+		/// <summary>What the application's fees still owe; discount fees count negative.</summary>
+		public decimal TotalUnpaidFees { get { return Ledger.Sum("Ledger = 'Fee' AND ApplicationKey = @p0", ApplicationKey); } }
+
+		public Result LoadByKey()
+		{
+			if (ApplicationKey <= 1) return Result.NoDataFound;
+			DataTable t = Ledger.Db.Query("SELECT Account, BillTypeKey FROM Application WHERE ApplicationKey = @p0", ApplicationKey);
+			if (t.Rows.Count == 0) return Result.NoDataFound;
+			Account = Ledger.Db.GetInt(t.Rows[0]["Account"]);
+			BillTypeKey = Ledger.Db.GetInt(t.Rows[0]["BillTypeKey"]);
+			return Result.Success;
+		}
+
+		/// <summary>The overpayment credit as a negative amount, or 0.</summary>
+		public Result GetOverpaymentBalance(ref decimal amount, CDRProductFamily family)
+		{
+			amount = Ledger.Credit(ApplicationKey);
+			return Result.Success;
+		}
+
+		/// <summary>
+		/// Balances of fees, by the caller's index scheme: for the selected fee (APFeeBalances),
+		/// its balance without refunds plus what the discount fees still owe; otherwise
+		/// (BalancesIndices) the fee's balance.
+		/// </summary>
+		public Result GetAllBalances(decimal[] balances, APFeeBalanceFlags flags, int[] keys, CDRProductFamily family)
+		{
+			if ((flags & APFeeBalanceFlags.For_Selected_Fees) != 0)
+			{
+				int key = keys[(int)APFeeBalances.SelectedFees];
+				string refunds = (flags & APFeeBalanceFlags.Ignore_Refunds) != 0 ? " AND TransactionType <> 'Refund'" : "";
+				decimal balance = Ledger.Sum("Ledger = 'Fee' AND ApplicationFeeKey = @p0" + refunds, key);
+				if ((flags & APFeeBalanceFlags.Include_Discount_Fees) != 0)
+					balance += Ledger.Sum("Ledger = 'Fee' AND ApplicationKey = @p0 AND ApplicationFeeKey IN (SELECT ApplicationFeeKey FROM Fee WHERE ApplicationKey = @p0 AND TotalAmount < 0)", ApplicationKey);
+				balances[(int)APFeeBalances.SelectedFees] = balance;
+			}
+			else
+				balances[(int)BalancesIndices.TotalAmount] = Ledger.FeeBalance(keys[(int)BalancesIndices.Fee]);
+			return Result.Success;
+		}
+
+		private DataTable UnpaidFees(bool atCost, bool includeDiscounts)
+		{
+			return Ledger.Db.Query("SELECT " + FeeColumns + FeeBalance + " AS \"Fee.TotalAmount\", 'Unpaid' AS \"Fee.FeeStatus\", f.Value AS \"Fee.Value\", f.Quantity AS \"Fee.Quantity\""
+				+ FeeFrom + "AND f.IsWaived = 0 AND t.IsAtCost = @p1 AND " + FeeBalance + (includeDiscounts ? " <> 0" : " > 0") + " ORDER BY f.ApplicationFeeKey",
+				ApplicationKey, atCost);
+		}
+
+		private static DataSet Set(DataTable table)
+		{
+			var ds = new DataSet();
+			ds.Tables.Add(table);
+			return ds;
+		}
+
+		/// <summary>The fees still owing (discount fees included), at-cost fees aside.</summary>
+		public Result GetUnpaidFees(out DataSet ds, CDRProductFamily family)
+		{
+			ds = Set(UnpaidFees(false, true));
+			return Result.Success;
+		}
+
+		/// <summary>The same fees, loaded.</summary>
+		public Result GetUnpaidFees(out IFeeCollection fees, CDRProductFamily family)
+		{
+			var coll = new FeeCollection();
+			foreach (DataRow row in UnpaidFees(false, true).Rows)
+			{
+				var fee = new Fee { ApplicationFeeKey = Ledger.Db.GetInt(row["Fee.ApplicationFeeKey"]), CurrentUser = CurrentUser };
+				if (fee.LoadByKey().IsSuccess) coll.Add(fee);
+			}
+			fees = coll;
+			return Result.Success;
+		}
+
+		/// <summary>The fees still owing, with or without the at-cost fees and the discount fees.</summary>
+		public Result GetUnpaidFees(out DataSet ds, CDRProductFamily family, bool includeAtCost, bool includeDiscounts)
+		{
+			DataTable table = UnpaidFees(false, includeDiscounts);
+			if (includeAtCost) table.Merge(UnpaidFees(true, includeDiscounts));
+			ds = Set(table);
+			return Result.Success;
+		}
+
+		/// <summary>The at-cost fees still owing, paid from the deposits; they replace what ds held.</summary>
+		public Result GetUnpaidAtCostFees(ref DataSet ds, CDRProductFamily family)
+		{
+			ds = Set(UnpaidFees(true, false));
+			return Result.Success;
+		}
+
+		/// <summary>The fees something was paid on.</summary>
+		public Result GetPaidFees(out DataSet ds, CDRProductFamily family)
+		{
+			string paid = "-(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Fee' AND x.ApplicationFeeKey = f.ApplicationFeeKey "
+				+ "AND x.TransactionType NOT IN " + Ledger.ChargeTypes + " AND x.TransactionType NOT IN ('Waive','Unwaive'))";
+			ds = Set(Ledger.Db.Query("SELECT " + FeeColumns + "CASE WHEN t.IsAtCost = 0 THEN " + paid + " ELSE 0 END AS \"Fee.TotalPaidAmount\", "
+				+ "CASE WHEN t.IsAtCost = 1 THEN " + paid + " ELSE 0 END AS \"Fee.TotalPaidAtCost\", " + FeeBalance + " AS \"Fee.TotalAmount\""
+				+ FeeFrom + "AND " + paid + " > 0 ORDER BY f.ApplicationFeeKey", ApplicationKey));
+			return Result.Success;
+		}
+
+		private DataSetPager Payments(string status)
+		{
+			return new DataSetPager(Ledger.Db.Query("SELECT p.PaymentKey AS \"FeePayment.PaymentKey\", p.PaymentMethod AS \"FeePayment.PaymentMethod\", "
+				+ "p.PaymentAmount AS \"FeePayment.PaymentAmount\", p.AmountConfirmed AS \"FeePayment.AmountConfirmed\", p.PaymentDateTime AS \"FeePayment.PaymentDateTime\", "
+				+ "TRIM(c.FirstName || ' ' || c.LastName) AS \"FeePayment.PayerName\" FROM FeePayment p LEFT JOIN Contact c ON c.ContactKey = p.ContactKey "
+				+ "WHERE p.ApplicationKey = @p0 AND p.Status = @p1 ORDER BY p.PaymentKey", ApplicationKey, status));
+		}
+
+		/// <summary>The payments still awaiting confirmation.</summary>
+		public Result GetAwaitingFeePayments(out DataSetPager ds, CDRProductFamily family)
+		{
+			ds = Payments(FeePayment.Awaiting);
+			return Result.Success;
+		}
+
+		/// <summary>The confirmed payments.</summary>
+		public Result GetPaidFeePayments(out DataSetPager ds, CDRProductFamily family)
+		{
+			ds = Payments(FeePayment.Paid);
+			return Result.Success;
+		}
+
+		/// <summary>The fees still owing that their type lets be waived.</summary>
+		public Result GetWaivableFees(out DataSetPager ds, CDRProductFamily family)
+		{
+			ds = new DataSetPager(Ledger.Db.Query("SELECT " + FeeColumns + FeeBalance + " AS \"Fee.TotalAmount\", 0 AS \"TotalUnpaidPenaltyAmount\""
+				+ FeeFrom + "AND f.IsWaived = 0 AND t.IsWaivable = 1 AND " + FeeBalance + " > 0 ORDER BY f.ApplicationFeeKey", ApplicationKey));
+			return Result.Success;
+		}
+
+		/// <summary>The deposit accounts: the deposit fees with what is on each.</summary>
+		public DataTable DepositAccounts()
+		{
+			return Ledger.Db.Query("SELECT f.ApplicationFeeKey, t.FeeCode, t.FeeDescription, t.BudgetNumber, "
+				+ "(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Deposit' AND x.ApplicationFeeKey = f.ApplicationFeeKey) AS TotalDepositAmount, "
+				+ "0.0 AS RefundDepositAmount FROM Fee f JOIN FeeType t ON t.FeeTypeKey = f.FeeTypeKey WHERE f.ApplicationKey = @p0 AND t.IsDeposit = 1 "
+				+ "ORDER BY f.ApplicationFeeKey", ApplicationKey);
+		}
+
+		/// <summary>Takes each selected deposit account to zero, with the transaction's budget number, reason and comments.</summary>
+		public Result ClearDeposits(ArrayList feeKeys, IFeeTransaction tran)
+		{
+			return Ledger.Db.InTransactionDo("ClearDeposits", () =>
+			{
+				foreach (object key in feeKeys)
+				{
+					int feeKey = Convert.ToInt32(key);
+					if (Ledger.Db.GetInt(Ledger.Db.Scalar("SELECT COUNT(*) FROM Fee WHERE ApplicationFeeKey = @p0 AND ApplicationKey = @p1", feeKey, ApplicationKey)) == 0)
+						return Ledger.Fail(2290994, "The deposit account is not on this case.");
+					decimal onDeposit = Ledger.DepositBalance(feeKey);
+					if (onDeposit != 0m)
+						Ledger.Post(ApplicationKey, feeKey, 0, Ledger.DepositLedger, "DepositClear", -onDeposit, tran, "", CurrentUser);
+				}
+				return Result.Success;
+			});
+		}
+	}
+}

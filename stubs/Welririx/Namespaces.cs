@@ -1,0 +1,34 @@
+// Namespaces of the maker's framework that the code imports but takes nothing from; one
+// internal type makes each exist for the compiler.
+namespace Welririx.Common { internal static class NamespaceMarker { } }
+namespace Welririx.Common.Cache { internal static class NamespaceMarker { } }
+namespace Welririx.Common.Utilities { internal static class NamespaceMarker { } }
+namespace Welririx.Configuration { internal static class NamespaceMarker { } }
+namespace Welririx.Core.BatchProcessing { internal static class NamespaceMarker { } }
+namespace Welririx.Core.Configuration { internal static class NamespaceMarker { } }
+namespace Welririx.Core.Data.SQL { internal static class NamespaceMarker { } }
+namespace Welririx.Core.Exceptions { internal static class NamespaceMarker { } }
+namespace Welririx.Core.Handlers { internal static class NamespaceMarker { } }
+namespace Welririx.Core.Log.PerformanceRecord { internal static class NamespaceMarker { } }
+namespace Welririx.Core.Messages { internal static class NamespaceMarker { } }
+namespace Welririx.Core.Reflection { internal static class NamespaceMarker { } }
+namespace Welririx.Core.Security { internal static class NamespaceMarker { } }
+namespace Welririx.Core.Server { internal static class NamespaceMarker { } }
+namespace Welririx.Core.Utils { internal static class NamespaceMarker { } }
+namespace Welririx.CustomAttributes { internal static class NamespaceMarker { } }
+namespace Welririx.CustomComponents { internal static class NamespaceMarker { } }
+namespace Welririx.Extensions { internal static class NamespaceMarker { } }
+namespace Welririx.Extensions.Configuration { internal static class NamespaceMarker { } }
+namespace Welririx.Extensions.Utilities.Calendar { internal static class NamespaceMarker { } }
+namespace Welririx.Process { internal static class NamespaceMarker { } }
+namespace Welririx.Products { internal static class NamespaceMarker { } }
+namespace Welririx.Security.Authentication { internal static class NamespaceMarker { } }
+namespace Welririx.Setup { internal static class NamespaceMarker { } }
+namespace Welririx.UI.Data { internal static class NamespaceMarker { } }
+namespace Welririx.UI.UserInteraction { internal static class NamespaceMarker { } }
+namespace Welririx.UI.Web.Form { internal static class NamespaceMarker { } }
+namespace Welririx.UI.Web.State { internal static class NamespaceMarker { } }
+namespace Welririx.Utilities { internal static class NamespaceMarker { } }
+namespace Welririx.Web { internal static class NamespaceMarker { } }
+namespace Welririx.Web.Context { internal static class NamespaceMarker { } }
+namespace Welririx.UI.Web.Events { internal static class NamespaceMarker { } }
