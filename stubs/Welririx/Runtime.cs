@@ -99,6 +99,7 @@ namespace Welririx.UI.Web
 		/// <summary>Starts a job the way its parent screen does: create, defaults, InitView(key).</summary>
 		public AppletResponse Start(string className, object key)
 		{
+			BeginRequest();
 			VisualApplet applet = Create(className, null);
 			if (applet == null) return Message("There is no applet " + className + ".");
 			applet.DoSetDefaultValues();
@@ -109,6 +110,7 @@ namespace Welririx.UI.Web
 		/// <summary>Starts a task applet in the task host: InitViewEx(configuration, container).</summary>
 		public AppletResponse StartTask(string className, string config)
 		{
+			BeginRequest();
 			var applet = Create(className, null) as ContainedVisualApplet;
 			if (applet == null) return Message("There is no task applet " + className + ".");
 			applet.CurrentPage = TaskView;
@@ -128,6 +130,7 @@ namespace Welririx.UI.Web
 		/// <summary>One request to an applet's page; form is null for a plain showing.</summary>
 		public AppletResponse Process(string url, NameValueCollection form)
 		{
+			BeginRequest();
 			string path = url.Split('?')[0];
 			NameValueCollection query = HttpUtility.ParseQueryString(url.Contains("?") ? url.Substring(url.IndexOf('?') + 1) : "");
 			VisualApplet applet = Find(query["aid"]);
@@ -164,6 +167,12 @@ namespace Welririx.UI.Web
 				}
 			}
 			return Finish(applet);
+		}
+
+		private void BeginRequest()
+		{
+			m_Target = null;
+			m_ClosedMessage = null;
 		}
 
 		private static bool SamePage(string a, string b)
