@@ -111,7 +111,7 @@ namespace Welririx.UI.Web
 				{
 					var a = (CmdSetControlAttribute)cmd;
 					Control c = Find(tree, a.ID);
-					if (c != null && a.Attribute.Equals("value", StringComparison.OrdinalIgnoreCase)) Applet.Runtime.SetValue(Applet, MarkupReader.KeyOf(c), a.Value);
+					if (c != null && a.Attribute.IndexOf("value", StringComparison.OrdinalIgnoreCase) >= 0) Applet.Runtime.SetValue(Applet, MarkupReader.KeyOf(c), a.Value);
 					else if (c is System.Web.UI.WebControls.WebControl) ((System.Web.UI.WebControls.WebControl)c).Attributes[a.Attribute] = Convert.ToString(a.Value);
 				}
 				else if (cmd is CmdSetFocus) Focus = ((CmdSetFocus)cmd).ID;

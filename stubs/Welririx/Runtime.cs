@@ -350,6 +350,11 @@ namespace Welririx.UI.Web
 			if (c == null) return;
 			applet.VContext.SourceID = c.ID;
 			string method = null;
+			if (c is Controls.Button && string.IsNullOrEmpty(((Controls.Button)c).Event) && ((Controls.Button)c).Predefined == Controls.Button.PredefinedButtons.BtnClose)
+			{
+				applet.CloseView(false);
+				return;
+			}
 			if (c is Controls.Button) method = ((Controls.Button)c).Event;
 			else if (c is TextButton) method = ((TextButton)c).Event;
 			else if (c is EditBox) method = kind == "lookup" ? ((EditBox)c).LookupEvent : ((EditBox)c).ChangeEvent;

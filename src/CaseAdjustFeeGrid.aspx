@@ -1,0 +1,18 @@
+<%@ Page Language="C#" Inherits="Welririx.CDR.CodeEnforcement.CaseAdjustFeeGrid" %>
+<title>Adjust Fee</title>
+<wx:GroupBox runat="server" ID="GroupBox1" Caption="Case">
+  <wx:EditBox runat="server" ID="ebApNumber" Caption="Case number" Bind="Case.CaseNumber" Format="NoEdit" /><br/>
+  <wx:EditBox runat="server" ID="ebApplicationType" Caption="Case type" Bind="Case.CaseType.CaseType" Format="NoEdit" /><br/>
+  <wx:EditBox runat="server" ID="ebApplTypeDesc" Caption="Description" Bind="Case.Description" Format="NoEdit" />
+</wx:GroupBox>
+<wx:Grid runat="server" ID="gAdjustFeeGrid" Caption="Unpaid fees" Bind="UnpaidFees" KeyColumn="gcFeeKey" Selection="Single">
+  <wx:GridColumn ID="gcFeeKey" Bind="Fee.ApplicationFeeKey" Caption="Fee #" />
+  <wx:GridColumn ID="gcFeeCode" Bind="Fee.FeeCode" Caption="Code" />
+  <wx:GridColumn ID="gcFeeDesc" Bind="Fee.FeeDescription" Caption="Description" />
+  <wx:GridColumn ID="gcCharged" Bind="Fee.TotalCharged" Caption="Charged" Format="Currency" />
+  <wx:GridColumn ID="gcBalance" Bind="Fee.Balance" Caption="Unpaid" Format="Currency" />
+</wx:Grid>
+<wx:NavigationBar runat="server" ID="nbBldgAdjustFee">
+  <wx:Button ID="btnNext" Predefined="BtnNext" Text="Next" Event="OnAdjustFeeGridNext" />
+  <wx:Button ID="btnClose" Predefined="BtnClose" Text="Close" />
+</wx:NavigationBar>
