@@ -199,6 +199,9 @@ namespace Welririx.UI.Web
 		public static string Format(object value, EditBox.TextFormats format)
 		{
 			if (value == null || value is DBNull) return "";
+			decimal number;
+			if (value is string && (format == EditBox.TextFormats.Currency || format == EditBox.TextFormats.Decimal)
+				&& decimal.TryParse((string)value, NumberStyles.Number, CultureInfo.InvariantCulture, out number)) value = number;
 			if (value is decimal || value is double || value is float)
 				return format == EditBox.TextFormats.Integer ? Convert.ToDecimal(value).ToString("0", CultureInfo.InvariantCulture)
 					: Convert.ToDecimal(value).ToString(format == EditBox.TextFormats.Currency || format == EditBox.TextFormats.Decimal || value is decimal ? "0.00" : "0.####", CultureInfo.InvariantCulture);

@@ -374,8 +374,9 @@ namespace Welririx.UI.Web
 					default: method = grid.SelectEvent; break;
 				}
 			}
+			object[] args = c is Grid && kind == "changerow" ? new[] { ((Grid)c).State.SelectedKey } : new object[0];
 			if (method == "__validate") Validate((ContainedVisualApplet)applet, tree);
-			else if (!string.IsNullOrEmpty(method)) Invoke(applet, method, new object[0]);
+			else if (!string.IsNullOrEmpty(method)) Invoke(applet, method, args);
 		}
 
 		/// <summary>Calls an applet method by name: no parameters, params object[], or (object key).</summary>
@@ -424,6 +425,7 @@ namespace Welririx.UI.Web
 			if (tree == null && applet.CurrentPage != null) tree = TreeOf(applet);
 			var ucc = tree == null ? null : MarkupReader.Find(tree, c => c.ID == uccId) as UserControlContainer;
 			if (ucc == null) return;
+			foreach (Control old in MarkupReader.All(ucc)) applet.VContext.ControlValues.Remove(MarkupReader.KeyOf(old));
 			ucc.Controls.Clear();
 			MarkupRoot view = MarkupReader.Read(Path.Combine(WebRoot, url.TrimStart('/')));
 			foreach (Control c in view.Controls.Cast<Control>().ToList()) ucc.Controls.Add(c);
