@@ -30,8 +30,8 @@ namespace Welririx.CDR.Tests
 
 			Assert.Equal(before - 200m, Unpaid(2));
 			DataTable fees = Db.Query("SELECT ApplicationFeeKey, IsWaived, IsHiddenInApplication FROM Fee WHERE ApplicationFeeKey IN (10, 11, 12) ORDER BY 1");
-			Assert.Equal(new object[] { 1L, 0L, 1L }, new[] { fees.Rows[0][1], fees.Rows[1][1], fees.Rows[2][1] });
-			Assert.Equal(1L, fees.Rows[0][2]);
+			Assert.Equal(new object[] { 1, 0, 1 }, new[] { fees.Rows[0][1], fees.Rows[1][1], fees.Rows[2][1] });
+			Assert.Equal(1, fees.Rows[0][2]);
 			Assert.Equal("Hardship", Db.Scalar("SELECT Comments FROM FeeTransaction WHERE TransactionType = 'Waive' AND ApplicationFeeKey = 10"));
 
 			JobDriver again = JobDriver.Start("CaseFeeWaiveApplet", 2);

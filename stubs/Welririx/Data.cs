@@ -163,10 +163,22 @@ namespace Welririx.Core.Data
 		{
 			return Run(sql, args, cmd =>
 			{
-				var table = new DataTable();
-				using (var reader = cmd.ExecuteReader()) table.Load(reader);
-				return table;
+				var raw = new DataTable();
+				using (var reader = cmd.ExecuteReader()) raw.Load(reader);
+				return Typed(raw);
 			});
+		}
+
+		/// <summary>The table with integers as int (keys) and computed numbers as decimal (money).</summary>
+		private static DataTable Typed(DataTable raw)
+		{
+			var table = new DataTable();
+			foreach (DataColumn c in raw.Columns)
+				table.Columns.Add(c.ColumnName, c.DataType == typeof(long) ? typeof(int) : c.DataType == typeof(double) ? typeof(decimal) : c.DataType);
+			foreach (DataRow r in raw.Rows)
+				table.Rows.Add(r.ItemArray.Select((v, i) => v is DBNull ? v : raw.Columns[i].DataType == typeof(double) ? (object)Math.Round(Convert.ToDecimal(v), 4)
+					: raw.Columns[i].DataType == typeof(long) ? Convert.ToInt32(v) : v).ToArray());
+			return table;
 		}
 
 		public int Execute(string sql, params object[] args)

@@ -166,7 +166,6 @@ namespace Welririx.CDR
 			ds.Tables.Add(Ledger.Db.Query("SELECT x.ApplicationFeeKey, t.FeeDescription, x.BudgetNumber, TOTAL(x.Amount) AS Amount FROM FeeTransaction x "
 				+ "JOIN Fee f ON f.ApplicationFeeKey = x.ApplicationFeeKey JOIN FeeType t ON t.FeeTypeKey = f.FeeTypeKey "
 				+ "WHERE x.Ledger = 'Fee' AND x.PaymentKey = @p0 GROUP BY x.ApplicationFeeKey, t.FeeDescription, x.BudgetNumber ORDER BY x.ApplicationFeeKey", PaymentKey));
-			foreach (DataRow row in ds.Tables[0].Rows) row["Amount"] = Ledger.Db.GetDecimal(row["Amount"]);
 			return Result.Success;
 		}
 	}
