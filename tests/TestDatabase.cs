@@ -30,6 +30,8 @@ namespace Welririx.CDR.Tests
 			Directory.CreateDirectory(temp);
 			ServerApplication.SetSetting("DataScripts", Path.Combine(SourceRoot, "App_Data"));
 			ServerApplication.SetSetting("CurrentUser", "clerk");
+			foreach (string flag in new[] { "RefundFeeRequiresApproval", "RefundOverpaymentsRequiresApproval", "PayWithEscrowRequiresApproval" })
+				ServerApplication.SetSetting("CDR." + flag, "true");
 			if (s_Pristine == null)
 			{
 				s_Pristine = Path.Combine(temp, "pristine-" + Guid.NewGuid().ToString("N") + ".db");

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" Inherits="Welririx.CDR.CodeEnforcement.CaseFeeRefundDetailNext" %>
+<title>Refund Fee</title>
+<wx:GroupBox runat="server" ID="gbFeeRefund" Caption="Refund">
+  <wx:EditBox runat="server" ID="ebFeeDescription" Caption="Fee" Bind="Fee.FeeDescription" Format="NoEdit" /><br/>
+  <wx:EditBox runat="server" ID="ebFeeAmount" Caption="Paid" Format="NoEdit" /><br/>
+  <wx:EditBox runat="server" ID="ebRefundAmount" Caption="Refund amount" Bind="Fee.TotalAmount" Format="Currency" /><br/>
+  <wx:EditBox runat="server" ID="ebAdjReason" Caption="Reason" Bind="FeeTransaction.AdjustmentReason" /><br/>
+  <wx:EditBox runat="server" ID="ebAuth" Caption="Authorization" Bind="FeeTransaction.Authorization" /><br/>
+  <wx:EditBox runat="server" ID="ebComments" Caption="Comments" Bind="FeeTransaction.Comments" />
+</wx:GroupBox>
+<wx:NavigationBar runat="server" ID="nbFeeRefund">
+  <wx:Button ID="btnPrevious" Predefined="BtnPrevious" Text="Previous" Event="OnFeeRefundPrevious" />
+  <wx:Button ID="btnNext" Predefined="BtnNext" Text="Next" Event="OnFeeRefundDetailNext" />
+</wx:NavigationBar>
