@@ -362,9 +362,8 @@ namespace Welririx.CDR.CodeEnforcement
 		public Result PaySelectedAtCostFees(ICaseContact payer, ComponentList atCostFees)
 		{
 			if (CaseKey <= 1 || AppKey <= 1) return Result.NoDataFound;
-			var deposits = new Application { ApplicationKey = AppKey }.DepositAccounts().Rows.Cast<DataRow>()
-				.Select(r => new { Key = Ledger.Db.GetInt(r["ApplicationFeeKey"]), Amount = Ledger.Db.GetDecimal(r["TotalDepositAmount"]) })
-				.Where(x => x.Amount > 0m).ToList();
+			var deposits = new Application { ApplicationKey = AppKey }.DepositAccounts
+				.Select(f => new { Key = f.ApplicationFeeKey, Amount = f.TotalDepositAmount }).Where(x => x.Amount > 0m).ToList();
 			int d = 0;
 			decimal onDeposit = deposits.Count > 0 ? deposits[0].Amount : 0m;
 			foreach (IFee f in atCostFees.ToList().OfType<IFee>().Where(x => x.ApplicationFeeKey > 1))

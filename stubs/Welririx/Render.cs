@@ -178,7 +178,7 @@ namespace Welririx.UI.Web
 				else if (c is Controls.Label)
 				{
 					var lb = (Controls.Label)c;
-					sb.Append(Caption(lb.Caption, key) + "<span" + Attrs(c, key) + ">" + Lines(Display(lb, lb.Text, lb.FormatType)) + "</span>");
+					sb.Append(Caption(lb.Caption, key) + "<span" + Attrs(c, key) + ">" + Lines(Display(lb, Binder.Format(lb.Text, lb.FormatType), lb.FormatType)) + "</span>");
 				}
 				else if (c is Controls.CheckBox)
 				{

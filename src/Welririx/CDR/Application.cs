@@ -42,6 +42,7 @@ namespace Welririx.CDR
 			if (ApplicationKey <= 1) return Result.NoDataFound;
 			DataTable t = Ledger.Db.Query("SELECT Account, BillTypeKey FROM Application WHERE ApplicationKey = @p0", ApplicationKey);
 			if (t.Rows.Count == 0) return Result.NoDataFound;
+			m_DepositAccounts = null;
 			Account = Ledger.Db.GetInt(t.Rows[0]["Account"]);
 			BillTypeKey = Ledger.Db.GetInt(t.Rows[0]["BillTypeKey"]);
 			return Result.Success;
@@ -166,13 +167,25 @@ namespace Welririx.CDR
 			return Result.Success;
 		}
 
-		/// <summary>The deposit accounts: the deposit fees with what is on each.</summary>
-		public DataTable DepositAccounts()
+		[NonSerialized] private System.Collections.Generic.List<Fee> m_DepositAccounts;
+
+		/// <summary>The deposit accounts: the deposit fees with what is on each, kept until the application is loaded again.</summary>
+		public System.Collections.Generic.List<Fee> DepositAccounts
 		{
-			return Ledger.Db.Query("SELECT f.ApplicationFeeKey, t.FeeCode, t.FeeDescription, t.BudgetNumber, "
-				+ "(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Deposit' AND x.ApplicationFeeKey = f.ApplicationFeeKey) AS TotalDepositAmount, "
-				+ "0.0 AS RefundDepositAmount FROM Fee f JOIN FeeType t ON t.FeeTypeKey = f.FeeTypeKey WHERE f.ApplicationKey = @p0 AND t.IsDeposit = 1 "
-				+ "ORDER BY f.ApplicationFeeKey", ApplicationKey);
+			get
+			{
+				if (m_DepositAccounts == null)
+				{
+					m_DepositAccounts = new System.Collections.Generic.List<Fee>();
+					foreach (DataRow row in Ledger.Db.Query(Fee.Select + "WHERE f.ApplicationKey = @p0 AND t.IsDeposit = 1 ORDER BY f.ApplicationFeeKey", ApplicationKey).Rows)
+					{
+						var fee = new Fee { CurrentUser = CurrentUser };
+						fee.Fill(row);
+						m_DepositAccounts.Add(fee);
+					}
+				}
+				return m_DepositAccounts;
+			}
 		}
 
 		/// <summary>Takes each selected deposit account to zero, with the transaction's budget number, reason and comments.</summary>
