@@ -27,7 +27,7 @@ namespace Welririx.CDR.Tests
 			return d;
 		}
 
-		private void Follow(AppletResponse r)
+		public void Follow(AppletResponse r)
 		{
 			if (r.Applet != null) Applet = r.Applet;
 			for (int hops = 0; r.Redirect != null; hops++)
