@@ -8,9 +8,13 @@ ROOT="$(pwd)"
 RUN="$ROOT/.run"
 
 stop() {
-	[ -f "$RUN/nginx.pid" ] && kill "$(cat "$RUN/nginx.pid")" 2>/dev/null || true
-	[ -f "$RUN/fastcgi.pid" ] && kill "$(cat "$RUN/fastcgi.pid")" 2>/dev/null || true
-	rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid"
+	for f in nginx fastcgi; do
+		[ -f "$RUN/$f.pid" ] || continue
+		pid="$(cat "$RUN/$f.pid")"
+		kill "$pid" 2>/dev/null || true
+		for i in $(seq 1 50); do kill -0 "$pid" 2>/dev/null || break; sleep 0.2; done
+		rm -f "$RUN/$f.pid"
+	done
 }
 
 if [ "$1" = "stop" ]; then stop; exit 0; fi

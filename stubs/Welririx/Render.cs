@@ -255,8 +255,10 @@ namespace Welririx.UI.Web
 				sb.Append("</table>");
 				foreach (GridColumn col in state.Columns) sb.Append(Msg(key + "!" + col.ID));
 				sb.Append(Msg(key));
+				sb.Append("<div>");
 				foreach (var ev in new[] { Tuple.Create(grid.AddRowEvent, "addrow", "Add"), Tuple.Create(grid.ChangeRowEvent, "changerow", "Edit"), Tuple.Create(grid.DeleteRowEvent, "deleterow", "Delete") })
 					if (!string.IsNullOrEmpty(ev.Item1)) sb.Append("<button type=\"button\" onclick=\"wx('" + key + "','" + ev.Item2 + "')\">" + ev.Item3 + "</button> ");
+				sb.Append("</div>");
 			}
 		}
 	}
