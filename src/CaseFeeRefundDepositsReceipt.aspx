@@ -5,7 +5,7 @@
   <wx:Label runat="server" ID="lbAPTypeDesc" Bind="Case.Description" /><br/>
   <wx:Label runat="server" ID="lbCustomerTitle" Text="Refunded to: " /><wx:Label runat="server" ID="lbCustomer" /><br/>
   <wx:Label runat="server" ID="lbAddrTitle" Text="Address: " /><wx:Label runat="server" ID="lbAddr" /><br/>
-<wx:GroupBox runat="server" ID="gbInfo" Caption="Refund transactions" />
+<wx:GroupBox runat="server" ID="gbInfo" Caption="Refund transactions" Height="260px" />
 <wx:NavigationBar runat="server" ID="NBCaseFeeRefundDepositsReceipt">
   <wx:Button ID="btnClose" Predefined="BtnClose" Text="Close" Event="OnRefundDepositClose" />
 </wx:NavigationBar>

@@ -102,7 +102,7 @@ namespace Welririx.CDR.Tests
 			Assert.True(Db.InTransactionDo("PayFee", () => c.ApplyRegularPayments(new CaseContact { CaseContactKey = 4 }, Payments(card), Fees(20), new SupervisorApproval())).HasFailed);
 			Assert.Equal(120m, Balance(20));
 			Assert.Equal(-60m, Credit(3));
-			Assert.Equal(400m, Db.GetDecimal(Db.Scalar("SELECT AccountBalance FROM EscrowAccount WHERE AccountNumber = 'ESC-2001'")));
+			Assert.Equal(150m, Db.GetDecimal(Db.Scalar("SELECT AccountBalance FROM EscrowAccount WHERE AccountNumber = 'ESC-2001'")));
 		}
 
 		[Fact]
@@ -112,7 +112,7 @@ namespace Welririx.CDR.Tests
 			var escrow = new FeePayment { PaymentMethod = ApplicationPaymentMethod.Escrow, PaymentAmount = 60m };
 			escrow.EscrowAccount.AccountNumber = "ESC-2001";
 			Assert.True(c.ApplyRegularPayments(new CaseContact { CaseContactKey = 4 }, Payments(escrow), Fees(20), new SupervisorApproval()).IsSuccess);
-			Assert.Equal(340m, Db.GetDecimal(Db.Scalar("SELECT AccountBalance FROM EscrowAccount WHERE AccountNumber = 'ESC-2001'")));
+			Assert.Equal(90m, Db.GetDecimal(Db.Scalar("SELECT AccountBalance FROM EscrowAccount WHERE AccountNumber = 'ESC-2001'")));
 			Assert.Equal(0m, Balance(20));
 		}
 	}

@@ -110,7 +110,7 @@ INSERT INTO FeeTransaction (ApplicationKey, ApplicationFeeKey, PaymentKey, Ledge
 INSERT INTO EscrowAccount (AccountNumber, AccountHolder, AccountStatus, AccountBalance, MinimumAccountBalance) VALUES
     ('ESC-1001', 2, 'Active', 1000, 100),
     ('ESC-1002', 3, 'Inactive', 50, 0),
-    ('ESC-2001', 4, 'Active', 400, 50);
+    ('ESC-2001', 4, 'Active', 150, 50);
 
 -- The clerk may hide, waive and adjust fees on both case types and all three statuses, except
 -- adjusting the Administrative Fee; the supervisor may approve escrow payments over the balance.

@@ -81,7 +81,7 @@ namespace Welririx.UI.Web
 		private static void AddLiteral(object parent, string text)
 		{
 			var control = parent as Control;
-			if (text.Trim().Length > 0 && control != null && !(control is Grid || control is DropDownBox || control is NavigationBar))
+			if (text.Length > 0 && control != null && !(control is Grid || control is DropDownBox || control is NavigationBar))
 				control.Controls.Add(new LiteralControl(text));
 		}
 

@@ -129,7 +129,11 @@ namespace Welririx.UI.Web
 				if (wc != null)
 				{
 					if (!wc.Enabled || Disabled.Contains(key)) s += " disabled";
-					if (wc.Style.Count > 0) s += " style=\"" + E(wc.Style.Value) + "\"";
+					string style = wc.Style.Value ?? "";
+					if (!wc.Width.IsEmpty) style += ";width:" + wc.Width;
+					if (!wc.Height.IsEmpty) style += ";height:" + wc.Height;
+					if (c is Controls.Label && ((Controls.Label)c).FormatType == EditBox.TextFormats.Currency) style += ";text-align:right";
+					if (style.Length > 0) s += " style=\"" + E(style.TrimStart(';')) + "\"";
 				}
 				if (Focus != null && (Focus == key || Focus == c.ID)) s += " autofocus";
 				return s;
@@ -163,7 +167,7 @@ namespace Welririx.UI.Web
 				{
 					var eb = (EditBox)c;
 					string type = eb.TextMode == System.Web.UI.WebControls.TextBoxMode.Password ? "password" : "text";
-					sb.Append(Caption(eb.Caption, key) + "<input type=\"" + type + "\" name=\"" + E(key) + "\"" + Attrs(c, key) + " value=\"" + (type == "password" ? "" : E(Display(eb, eb.Text, eb.Format))) + "\"");
+					sb.Append(Caption(eb.Caption, key) + "<input type=\"" + type + "\" name=\"" + E(key) + "\"" + Attrs(c, key) + " value=\"" + (type == "password" ? "" : E(Display(eb, Binder.Format(eb.Text, eb.Format), eb.Format))) + "\"");
 					if (eb.Format == EditBox.TextFormats.NoEdit || eb.ReadOnly) sb.Append(" readonly");
 					if (!string.IsNullOrEmpty(eb.ChangeEvent)) sb.Append(" onchange=\"wx('" + key + "','change')\"");
 					sb.Append("/>");
