@@ -30,10 +30,7 @@ namespace Welririx.Core
 			Severity = severity;
 			Message = message ?? "";
 		}
-		public Result(object source, long code, ResultSeverity severity, string message) : this(code, severity, message)
-		{
-			Source = source == null ? "" : source.GetType().Name;
-		}
+		public Result(object source, long code, ResultSeverity severity, string message) : this(code, severity, message) { }
 
 		public static Result Success { get { return new Result(); } }
 		public static Result NoDataFound { get { return new Result(NoDataFoundCode, ResultSeverity.Information, "No data found"); } }
@@ -41,7 +38,6 @@ namespace Welririx.Core
 		public long Code { get; private set; }
 		public ResultSeverity Severity { get; private set; }
 		public string Message { get; private set; }
-		public string Source { get; private set; }
 
 		public bool IsSuccess { get { return Severity != ResultSeverity.Error; } }
 		public bool HasFailed { get { return !IsSuccess; } }

@@ -80,10 +80,7 @@ namespace Welririx.CDR
 		public string CheckwriterID { get; set; }
 		public string Comments { get; set; }
 		public Employee TakenBy { get; set; }
-		public int CaseContactKey { get; set; }
 		public Contact Contact { get; private set; }
-		/// <summary>The payer's name, for the receipts.</summary>
-		public string PayerName { get { return Contact.Name; } }
 
 		public void Clear()
 		{
@@ -97,7 +94,6 @@ namespace Welririx.CDR
 			CardAuthorization = CardBank = CardholderName = CardNumber = CardType = "";
 			CheckAccountholderName = CheckIssuingBank = CheckNumber = CheckwriterID = Comments = "";
 			TakenBy = new Employee();
-			CaseContactKey = 0;
 			Contact = new Contact();
 		}
 
@@ -126,7 +122,6 @@ namespace Welririx.CDR
 			CheckwriterID = Ledger.Text(r["CheckwriterID"]);
 			Comments = Ledger.Text(r["Comments"]);
 			TakenBy = new Employee { UserName = Ledger.Text(r["TakenBy"]) };
-			CaseContactKey = db.GetInt(r["CaseContactKey"]);
 			Contact = new Contact { ContactKey = db.GetInt(r["ContactKey"]) };
 			EscrowAccount = new EscrowAccount { AccountNumber = Ledger.Text(r["EscrowAccountNumber"]) };
 			return Result.Success;
@@ -155,7 +150,6 @@ namespace Welririx.CDR
 			CheckwriterID = p.CheckwriterID;
 			Comments = p.Comments;
 			TakenBy = p.TakenBy;
-			CaseContactKey = p.CaseContactKey;
 			Contact = p.Contact;
 		}
 
