@@ -102,7 +102,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 		private bool OwnsFee(int feeKey)
 		{
-			return Ledger.Db.GetInt(Ledger.Db.Scalar("SELECT COUNT(*) FROM Fee WHERE ApplicationFeeKey = @p0 AND ApplicationKey = @p1", feeKey, AppKey)) > 0;
+			return Ledger.OwnsFee(AppKey, feeKey);
 		}
 
 		private static string Approver(ISupervisorApproval approval)

@@ -195,7 +195,7 @@ namespace Welririx.UI.Web
 		public Control FindControl(string id)
 		{
 			Control tree = CurrentTree;
-			return tree == null || id == null ? null : MarkupReader.Find(tree, c => c.ID == id || MarkupReader.KeyOf(c) == id);
+			return tree == null ? null : MarkupReader.FindByKeyOrId(tree, id);
 		}
 
 		public T FindControl<T>(string id) where T : Control
@@ -252,7 +252,7 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		/// <summary>False when a value posted this request did not parse.</summary>
+		/// <summary>False when a value posted this request did not parse or a validation message was set.</summary>
 		public bool ValidatePageControls() { return InvalidValues.Count == 0; }
 
 		public Result ValidateChildApplets() { return Result.Success; }

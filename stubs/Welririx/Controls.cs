@@ -118,6 +118,13 @@ namespace Welririx.UI.Web.Controls
 		[PersistenceMode(PersistenceMode.InnerDefaultProperty)]
 		public ButtonCollection Items { get; private set; }
 		public override string ClientID { get { return MarkupReader.KeyOf(this); } }
+
+		/// <summary>Adds the button to the bar's items and, so that it is found, to its controls.</summary>
+		public void AddButton(Button button)
+		{
+			Items.Add(button);
+			Controls.Add(button);
+		}
 	}
 
 	public class TextButton : LinkButton

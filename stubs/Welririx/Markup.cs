@@ -45,6 +45,12 @@ namespace Welririx.UI.Web
 			return null;
 		}
 
+		/// <summary>The control whose key is id, else the one whose ID is id.</summary>
+		public static Control FindByKeyOrId(Control root, string id)
+		{
+			return id == null ? null : Find(root, c => KeyOf(c) == id) ?? Find(root, c => c.ID == id);
+		}
+
 		public static IEnumerable<Control> All(Control root)
 		{
 			foreach (Control c in root.Controls)
@@ -107,11 +113,7 @@ namespace Welririx.UI.Web
 		{
 			if (parent is Grid && item is GridColumn) ((Grid)parent).Columns.Add((GridColumn)item);
 			else if (parent is DropDownBox && item is DropDownItem) ((DropDownBox)parent).Items.Add((DropDownItem)item);
-			else if (parent is NavigationBar && item is Controls.Button)
-			{
-				((NavigationBar)parent).Items.Add((Controls.Button)item);
-				((NavigationBar)parent).Controls.Add((Controls.Button)item);
-			}
+			else if (parent is NavigationBar && item is Controls.Button) ((NavigationBar)parent).AddButton((Controls.Button)item);
 			else if (parent is Control && item is Control) ((Control)parent).Controls.Add((Control)item);
 		}
 	}

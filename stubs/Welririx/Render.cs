@@ -76,7 +76,7 @@ namespace Welririx.UI.Web
 
 			private static Control Find(Control tree, string id)
 			{
-				return id == null ? null : MarkupReader.Find(tree, c => MarkupReader.KeyOf(c) == id) ?? MarkupReader.Find(tree, c => c.ID == id);
+				return MarkupReader.FindByKeyOrId(tree, id);
 			}
 
 			public void Apply(Command cmd, Control tree)

@@ -307,9 +307,8 @@ namespace Welririx.UI.Web
 				GridState.GridRow first = state.SelectedRows.FirstOrDefault();
 				state.SelectedKey = first == null ? null : first.Key;
 			}
-			for (int r = 0; r < state.Rows.Count; r++)
+			foreach (GridState.GridRow row in state.Rows)
 			{
-				GridState.GridRow row = state.Rows[r];
 				row.Updated = false;
 				foreach (GridState.GridCell cell in row.Cells.Where(x => x.Column.Editable))
 				{
@@ -346,7 +345,7 @@ namespace Welririx.UI.Web
 				if (box.Callback != null) box.Callback(arg);
 				return;
 			}
-			Control c = MarkupReader.Find(tree, x => MarkupReader.KeyOf(x) == source) ?? MarkupReader.Find(tree, x => x.ID == source);
+			Control c = MarkupReader.FindByKeyOrId(tree, source);
 			if (c == null) return;
 			applet.VContext.SourceID = c.ID;
 			string method = null;
@@ -477,9 +476,7 @@ namespace Welririx.UI.Web
 			var root = new MarkupRoot { Title = "Batch task settings" };
 			root.Controls.Add(new UserControlContainer { ID = "uccTask" });
 			var bar = new NavigationBar { ID = "nbTaskHost" };
-			var ok = new Controls.Button { ID = "btnTaskOK", Text = "OK", Event = "__validate" };
-			bar.Items.Add(ok);
-			bar.Controls.Add(ok);
+			bar.AddButton(new Controls.Button { ID = "btnTaskOK", Text = "OK", Event = "__validate" });
 			root.Controls.Add(bar);
 			root.Controls.Add(new Controls.Label { ID = "lbTaskConfig", AllowInternalLineBreak = true });
 			return root;
@@ -525,19 +522,13 @@ namespace Welririx.UI.Web
 			DataTable records = Records(m_ClassName);
 			var grid = new Grid { ID = "gSearch", Selection = "Single", KeyColumn = m_KeyBind };
 			foreach (DataColumn dc in records.Columns)
-				grid.Columns.Add(new GridColumn("gc" + dc.ColumnName, dc.ColumnName, table + "." + dc.ColumnName));
-			foreach (DataRow row in records.Rows)
-				grid.State.Rows.Add(grid.State.NewRow(col => row[col.Caption]));
+				grid.Columns.Add(new GridColumn(dc.ColumnName, dc.ColumnName, table + "." + dc.ColumnName));
 			grid.State.KeyColumn = m_KeyBind;
-			foreach (GridState.GridRow r in grid.State.Rows)
-				r.Key = r.Cells[m_KeyBind].Value;
+			grid.AddData(records);
 			root.Controls.Add(grid);
 			var bar = new NavigationBar { ID = "nbSearch" };
-			foreach (var b in new[] { new Controls.Button { ID = "btnSelect", Text = "Select", Event = "OnSelect" }, new Controls.Button { ID = "btnClose", Text = "Close", Event = "OnClose" } })
-			{
-				bar.Items.Add(b);
-				bar.Controls.Add(b);
-			}
+			bar.AddButton(new Controls.Button { ID = "btnSelect", Text = "Select", Event = "OnSelect" });
+			bar.AddButton(new Controls.Button { ID = "btnClose", Text = "Close", Event = "OnClose" });
 			root.Controls.Add(bar);
 			return root;
 		}

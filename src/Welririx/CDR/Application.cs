@@ -16,7 +16,6 @@ namespace Welririx.CDR
 	{
 		private const string FeeColumns = "f.ApplicationFeeKey AS \"Fee.ApplicationFeeKey\", t.FeeCode AS \"Fee.FeeCode\", t.FeeDescription AS \"Fee.FeeDescription\", "
 			+ "t.FeeGroupCode AS \"Fee.FeeGroup\", f.FeeTypeKey AS \"Fee.FeeType\", t.BudgetNumber AS \"Fee.BudgetNumber\", f.TotalAmount AS \"Fee.TotalCharged\", ";
-		private const string FeeBalance = "(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Fee' AND x.ApplicationFeeKey = f.ApplicationFeeKey)";
 		private const string FeeFrom = " FROM Fee f JOIN FeeType t ON t.FeeTypeKey = f.FeeTypeKey WHERE f.ApplicationKey = @p0 ";
 
 		public Application() { RefundKeysBilling = ""; CDRProductFamily = CDRProductFamily.CodeEnforcement; }
@@ -78,8 +77,8 @@ namespace Welririx.CDR
 
 		private DataTable UnpaidFees(bool atCost, bool includeDiscounts)
 		{
-			return Ledger.Db.Query("SELECT " + FeeColumns + FeeBalance + " AS \"Fee.TotalAmount\", 'Unpaid' AS \"Fee.FeeStatus\", f.Value AS \"Fee.Value\", f.Quantity AS \"Fee.Quantity\""
-				+ FeeFrom + "AND f.IsWaived = 0 AND t.IsAtCost = @p1 AND " + FeeBalance + (includeDiscounts ? " <> 0" : " > 0") + " ORDER BY f.ApplicationFeeKey",
+			return Ledger.Db.Query("SELECT " + FeeColumns + Ledger.FeeBalanceSql + " AS \"Fee.TotalAmount\", 'Unpaid' AS \"Fee.FeeStatus\", f.Value AS \"Fee.Value\", f.Quantity AS \"Fee.Quantity\""
+				+ FeeFrom + "AND f.IsWaived = 0 AND t.IsAtCost = @p1 AND " + Ledger.FeeBalanceSql + (includeDiscounts ? " <> 0" : " > 0") + " ORDER BY f.ApplicationFeeKey",
 				ApplicationKey, atCost);
 		}
 
@@ -129,10 +128,9 @@ namespace Welririx.CDR
 		/// <summary>The fees something was paid on.</summary>
 		public Result GetPaidFees(out DataSet ds, CDRProductFamily family)
 		{
-			string paid = "-(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Fee' AND x.ApplicationFeeKey = f.ApplicationFeeKey "
-				+ "AND x.TransactionType NOT IN " + Ledger.ChargeTypes + " AND x.TransactionType NOT IN ('Waive','Unwaive'))";
+			string paid = Ledger.FeePaidSql;
 			ds = Set(Ledger.Db.Query("SELECT " + FeeColumns + "CASE WHEN t.IsAtCost = 0 THEN " + paid + " ELSE 0 END AS \"Fee.TotalPaidAmount\", "
-				+ "CASE WHEN t.IsAtCost = 1 THEN " + paid + " ELSE 0 END AS \"Fee.TotalPaidAtCost\", " + FeeBalance + " AS \"Fee.TotalAmount\""
+				+ "CASE WHEN t.IsAtCost = 1 THEN " + paid + " ELSE 0 END AS \"Fee.TotalPaidAtCost\", " + Ledger.FeeBalanceSql + " AS \"Fee.TotalAmount\""
 				+ FeeFrom + "AND " + paid + " > 0 ORDER BY f.ApplicationFeeKey", ApplicationKey));
 			return Result.Success;
 		}
@@ -162,8 +160,8 @@ namespace Welririx.CDR
 		/// <summary>The fees still owing that their type lets be waived.</summary>
 		public Result GetWaivableFees(out DataSetPager ds, CDRProductFamily family)
 		{
-			ds = new DataSetPager(Ledger.Db.Query("SELECT " + FeeColumns + FeeBalance + " AS \"Fee.TotalAmount\", 0 AS \"TotalUnpaidPenaltyAmount\""
-				+ FeeFrom + "AND f.IsWaived = 0 AND t.IsWaivable = 1 AND " + FeeBalance + " > 0 ORDER BY f.ApplicationFeeKey", ApplicationKey));
+			ds = new DataSetPager(Ledger.Db.Query("SELECT " + FeeColumns + Ledger.FeeBalanceSql + " AS \"Fee.TotalAmount\", 0 AS \"TotalUnpaidPenaltyAmount\""
+				+ FeeFrom + "AND f.IsWaived = 0 AND t.IsWaivable = 1 AND " + Ledger.FeeBalanceSql + " > 0 ORDER BY f.ApplicationFeeKey", ApplicationKey));
 			return Result.Success;
 		}
 
@@ -196,7 +194,7 @@ namespace Welririx.CDR
 				foreach (object key in feeKeys)
 				{
 					int feeKey = Convert.ToInt32(key);
-					if (Ledger.Db.GetInt(Ledger.Db.Scalar("SELECT COUNT(*) FROM Fee WHERE ApplicationFeeKey = @p0 AND ApplicationKey = @p1", feeKey, ApplicationKey)) == 0)
+					if (!Ledger.OwnsFee(ApplicationKey, feeKey))
 						return Ledger.Fail(2290994, "The deposit account is not on this case.");
 					decimal onDeposit = Ledger.DepositBalance(feeKey);
 					if (onDeposit != 0m)

@@ -50,10 +50,7 @@ namespace Welririx.CDR
 
 		internal const string Select = "SELECT f.ApplicationFeeKey, f.ApplicationKey, f.FeeTypeKey, f.Value, f.Quantity, f.TotalAmount, f.IsWaived, f.IsHiddenInApplication, "
 			+ "f.IsBillLiened, f.Comments, t.FeeCode, t.FeeDescription, t.FeeGroupCode, t.IsAtCost, t.IsDeposit, t.BudgetNumber, "
-			+ "(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Fee' AND x.ApplicationFeeKey = f.ApplicationFeeKey) AS Balance, "
-			+ "(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Deposit' AND x.ApplicationFeeKey = f.ApplicationFeeKey) AS DepositBalance, "
-			+ "-(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Fee' AND x.ApplicationFeeKey = f.ApplicationFeeKey "
-			+ "AND x.TransactionType NOT IN " + Ledger.ChargeTypes + " AND x.TransactionType NOT IN ('Waive','Unwaive')) AS Paid "
+			+ Ledger.FeeBalanceSql + " AS Balance, " + Ledger.DepositBalanceSql + " AS DepositBalance, " + Ledger.FeePaidSql + " AS Paid "
 			+ "FROM Fee f JOIN FeeType t ON t.FeeTypeKey = f.FeeTypeKey ";
 
 		private FeeStatus m_FeeStatus;

@@ -20,6 +20,14 @@ namespace Welririx.CDR
 		/// <summary>Row types that make up what a fee charges; the other fee rows pay, waive or refund it.</summary>
 		public const string ChargeTypes = "('Charge','Adjustment','Recalculation')";
 
+		/// <summary>SQL of a fee's balance, for a query over Fee f.</summary>
+		public const string FeeBalanceSql = "(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Fee' AND x.ApplicationFeeKey = f.ApplicationFeeKey)";
+		/// <summary>SQL of what is on a deposit fee, for a query over Fee f.</summary>
+		public const string DepositBalanceSql = "(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Deposit' AND x.ApplicationFeeKey = f.ApplicationFeeKey)";
+		/// <summary>SQL of what was paid on a fee (payments less refunds and undoings), for a query over Fee f.</summary>
+		public const string FeePaidSql = "-(SELECT TOTAL(Amount) FROM FeeTransaction x WHERE x.Ledger = 'Fee' AND x.ApplicationFeeKey = f.ApplicationFeeKey "
+			+ "AND x.TransactionType NOT IN " + ChargeTypes + " AND x.TransactionType NOT IN ('Waive','Unwaive'))";
+
 		public static DataProvider Db { get { return DataProvider.Instance; } }
 
 		public static decimal Sum(string where, params object[] args)
@@ -40,6 +48,12 @@ namespace Welririx.CDR
 		public static decimal Credit(int applicationKey)
 		{
 			return Sum("Ledger = 'Credit' AND ApplicationKey = @p0", applicationKey);
+		}
+
+		/// <summary>Whether the fee is charged on that application.</summary>
+		public static bool OwnsFee(int applicationKey, int feeKey)
+		{
+			return Db.GetInt(Db.Scalar("SELECT COUNT(*) FROM Fee WHERE ApplicationFeeKey = @p0 AND ApplicationKey = @p1", feeKey, applicationKey)) > 0;
 		}
 
 		/// <summary>Writes one row and answers its transaction number.</summary>
