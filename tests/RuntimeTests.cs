@@ -62,6 +62,20 @@ namespace Welririx.CDR.Tests
 		}
 
 		[Fact]
+		public void ARefusalIsShownAndEmptyDeletesAndInvalidTaskSettingsReachTheApplet()
+		{
+			JobDriver transfer = JobDriver.Start("CaseFeeTransferOverpaymentApplet", 3);
+			transfer.Click("btnTransfer", "ebTransferTo", "CE-2026-0002", "ebTransferAmt", "10", "ebAdjReason", "", "ebAuth", "", "ebComments", "");
+			Assert.Contains("The credit cannot be transferred to the same case.", transfer.Html);
+			var task = new JobDriver();
+			task.Follow(task.Runtime.StartTask("Welririx.CDR.CodeEnforcement.CaseRecalculateFeeTaskControlApplet", ""));
+			task.Post("uccTask_gFeeDescription", "deleterow", "uccTask_ebNumOfRec", "25");
+			Assert.Contains("Fee types to recalculate", task.Html);
+			task.Click("btnTaskOK", "uccTask_ebNumOfRec", "abc");
+			Assert.Contains("id=\"lbTaskConfig\"></span>", task.Html);
+		}
+
+		[Fact]
 		public void AMessageBoxAnswerReachesItsCallback()
 		{
 			JobDriver job = JobDriver.Start("CaseFeeCreateApplet", 4);

@@ -245,7 +245,7 @@ namespace Welririx.UI.Web
 					sb.Append("<tr>");
 					if (select)
 						sb.Append("<td><input type=\"" + (state.Selection == "Single" ? "radio" : "checkbox") + "\" name=\"" + E(key) + "$sel\" value=\"" + E(rowKey) + "\"" + (row.Selected ? " checked" : "")
-							+ (string.IsNullOrEmpty(grid.SelectEvent) ? "" : " onclick=\"wx('" + key + "','select')\"") + "/></td>");
+							+ (string.IsNullOrEmpty(grid.SelectEvent) || (state.Selection == "Single" && row.Selected) ? "" : " onclick=\"wx('" + key + "','select')\"") + "/></td>");
 					foreach (GridColumn col in cols)
 					{
 						GridState.GridCell cell = row.Cells.FirstOrDefault(x => x.Column == col);

@@ -162,8 +162,7 @@ namespace Welririx.UI.Web
 				foreach (PendingCall call in calls)
 				{
 					if (applet.Closed) break;
-					if (call.Callback != null) call.Callback(call.Args);
-					else Invoke(applet, call.Method, call.Args);
+					Report(applet, call.Callback != null ? call.Callback(call.Args) : Invoke(applet, call.Method, call.Args));
 				}
 			}
 			return Finish(applet);
@@ -342,7 +341,7 @@ namespace Welririx.UI.Web
 				CmdShowMessageBox box = applet.MessageBoxes.FirstOrDefault();
 				if (box == null) return;
 				applet.MessageBoxes.Remove(box);
-				if (box.Callback != null) box.Callback(arg);
+				if (box.Callback != null) Report(applet, box.Callback(arg));
 				return;
 			}
 			Control c = MarkupReader.FindByKeyOrId(tree, source);
@@ -368,14 +367,21 @@ namespace Welririx.UI.Web
 					case "changerow": method = grid.ChangeRowEvent; break;
 					case "deleterow":
 						method = grid.DeleteRowEvent;
-						grid.State.DeletedKeys = new ArrayList(grid.State.SelectedRows.Select(r => r.Key).ToList());
+						grid.State.DeletedKeys = grid.State.SelectedRows.Count == 0 ? null : new ArrayList(grid.State.SelectedRows.Select(r => r.Key).ToList());
 						break;
 					default: method = grid.SelectEvent; break;
 				}
 			}
 			object[] args = c is Grid && kind == "changerow" ? new[] { ((Grid)c).State.SelectedKey } : new object[0];
 			if (method == "__validate") Validate((ContainedVisualApplet)applet, tree);
-			else if (!string.IsNullOrEmpty(method)) Invoke(applet, method, args);
+			else if (!string.IsNullOrEmpty(method)) Report(applet, Invoke(applet, method, args));
+		}
+
+		/// <summary>A failed result's message shows on the page the user lands on, unless it is there already.</summary>
+		private void Report(VisualApplet applet, Result r)
+		{
+			VisualApplet shown = m_Target ?? applet;
+			if (r != null && r.HasFailed && r.Message.Length > 0 && !shown.Closed && !shown.MessageBoxes.Any(b => b.Text == r.Message)) shown.OpenMessageBox(r.Message);
 		}
 
 		/// <summary>Calls an applet method by name: no parameters, params object[], or (object key).</summary>
@@ -457,8 +463,9 @@ namespace Welririx.UI.Web
 			VisualApplet child = Create(className, parent);
 			if (child == null)
 			{
-				parent.OpenMessageBox(className + " is not available: it belongs to a product that is not licensed here.");
-				return new Result(parent, 1, ResultSeverity.Error, "No applet " + className);
+				string text = className + " is not available: it belongs to a product that is not licensed here.";
+				parent.OpenMessageBox(text);
+				return new Result(parent, 1, ResultSeverity.Error, text);
 			}
 			child.CloseCallback = onClose;
 			Result r = child.DoSetDefaultValues();
@@ -487,7 +494,7 @@ namespace Welririx.UI.Web
 		{
 			Result r = applet.OnValidate();
 			var label = (Controls.Label)MarkupReader.Find(tree, c => c.ID == "lbTaskConfig");
-			label.Text = r.IsSuccess ? ((ITaskApplet)applet).TaskConfig : "";
+			label.Text = r.IsSuccess && applet.ValidatePageControls() ? ((ITaskApplet)applet).TaskConfig : "";
 		}
 
 		#endregion
