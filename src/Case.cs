@@ -313,7 +313,8 @@ namespace Welririx.CDR.CodeEnforcement
 
 			settle(discounts, "DiscountApplied", 0);
 			decimal credit = -Ledger.Credit(AppKey);
-			decimal creditUsed = credit - settle(Math.Min(credit, owed.Skip(next).Sum(o => o.Value)), "CreditApplied", 0);
+			decimal creditApplied = Math.Min(credit, owed.Skip(next).Sum(o => o.Value));
+			decimal creditUsed = creditApplied - settle(creditApplied, "CreditApplied", 0);
 			if (creditUsed > 0m) Ledger.Post(AppKey, 0, 0, Ledger.CreditLedger, "CreditApplied", creditUsed, null, approver, CurrentUser);
 
 			foreach (IFeePayment payment in payments.ToList().OfType<IFeePayment>())

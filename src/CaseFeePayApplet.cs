@@ -569,7 +569,7 @@ namespace Welririx.CDR.CodeEnforcement
 					// row in the grid.
 					this.SaveStateValue(CaseFeePayApplet.m_ContactKey, this.GetStateValue(CaseFeePayApplet.m_ContactKey_old));
 					//refresh the grid
-					string gridName = "gApplicants";
+					string gridName = "gContacts";
 					if (gridName != null)
 					{
 						GridState grid = GetControlValue(gridName) as GridState;
@@ -1162,10 +1162,14 @@ namespace Welririx.CDR.CodeEnforcement
 		public Result OnFeePaymentDetailSave()
 		{
 			Result result = Result.Success;
-			result += GetSelectedEscrowAccount();
+			IFeePayment objFeePayment = (IFeePayment)CompList.GetByID(m_FEEPAYMENT);
+			if (objFeePayment != null && objFeePayment.PaymentMethod == ApplicationPaymentMethod.Escrow)
+			{
+				result += GetSelectedEscrowAccount();
+			}
 
-			// The detail modal closes only when an escrow selection was valid. For non-escrow
-			// payments, the outcome depends on what the escrow grid lookup returns.
+			// The detail modal closes only when an escrow selection was valid. Other payments
+			// are not checked against the escrow grid.
 			if (!result.IsNoDataFound)
 			{
 				result += this.CloseModalView("OnPaymentSave");
@@ -2991,13 +2995,13 @@ namespace Welririx.CDR.CodeEnforcement
 				// overpayments should never be more than total fees amount outstanding
 				if (dmOverpayments != 0.0m)
 				{
-					// The credit is capped so it never covers more than the selected fees. For
-					// example, fees of 20 with an overpayment of -30 become -20, so the amount
-					// owed is 0 rather than -10.
+					// The credit is capped so it never covers more than the selected fees, and
+					// never above zero. For example, fees of 20 with an overpayment of -30 become
+					// -20, so the amount owed is 0 rather than -10.
 					decimal x = dmOverpayments * -1.0m;
 					if (this.m_TotalSelectedFees <= x)
 					{
-						dmOverpayments = m_TotalSelectedFees;
+						dmOverpayments = Math.Max(m_TotalSelectedFees, 0m);
 						dmOverpayments *= -1.0m;
 					}
 				}

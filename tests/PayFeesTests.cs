@@ -57,6 +57,24 @@ namespace Welririx.CDR.Tests
 			Assert.Contains("There are no selected fees", job.Html);
 		}
 
+		[Fact]
+		public void NoToAPayerChangeKeepsThePayerAndOnlyEscrowIsCheckedAgainstTheEscrowGrid()
+		{
+			JobDriver job = JobDriver.Start("CaseFeePayApplet", 3);
+			job.Post("gFeePayGrid", "select", "gFeePayGrid$sel", "20", "gFeePayGrid$sel", "21", "gContacts$sel", "4");
+			job.Post("gFeePayments", "addrow", "gFeePayGrid$sel", "20", "gFeePayGrid$sel", "21", "gContacts$sel", "4");
+			job.Click("btnSave", "ddbPaymentMethod", "Escrow", "ebPaymentAmt", "60", "uccFeePaymentSwap_gEscrowAccount$sel", "ESC-2001");
+			job.Post("gContacts", "select", "gFeePayGrid$sel", "20", "gFeePayGrid$sel", "21", "gContacts$sel", "5");
+			job.Answer("No");
+			Assert.Contains("value=\"4\" checked", job.Html);
+			job.Post("gFeePayments", "addrow", "gFeePayGrid$sel", "20", "gFeePayGrid$sel", "21", "gContacts$sel", "4");
+			job.Click("btnSave", "ddbPaymentMethod", "Cash", "ebPaymentAmt", "60");
+			Assert.DoesNotContain("Select an escrow account", job.Html);
+			job.Click("btnPay", "gFeePayGrid$sel", "20", "gFeePayGrid$sel", "21", "gContacts$sel", "4");
+			Assert.NotNull(job.Closed);
+			Assert.Equal(2L, Db.Scalar("SELECT COUNT(*) FROM FeePayment WHERE ApplicationKey = 3 AND CaseContactKey = 4 AND Status = 'Awaiting'"));
+		}
+
 		private static Case Load(int key)
 		{
 			var c = new Case { CaseKey = key };
@@ -89,6 +107,18 @@ namespace Welririx.CDR.Tests
 			Assert.Equal(0m, Balance(21));
 			Assert.Equal(0m, Credit(3));
 			Assert.Equal(120m, Balance(20));
+		}
+
+		[Fact]
+		public void CreditIsNeverCappedAboveZeroAndOnlyTheCreditAppliedIsUsed()
+		{
+			JobDriver job = JobDriver.Start("CaseFeePayApplet", 2);
+			job.Post("gFeePayGrid", "select", "gFeePayGrid$sel", "15", "gContacts$sel", "2");
+			Assert.Contains("id=\"ebOverPayments\" value=\"0.00\"", job.Html);
+			Assert.Contains("id=\"ebAmountOwed\" value=\"-25.00\"", job.Html);
+			Assert.True(Load(2).ApplyRegularPayments(new CaseContact { CaseContactKey = 2 }, new ComponentList(), Fees(12, 15), new SupervisorApproval()).IsSuccess);
+			Assert.Equal(0m, Balance(12));
+			Assert.Equal(-15m, Credit(2));
 		}
 
 		[Fact]
