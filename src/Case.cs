@@ -196,7 +196,8 @@ namespace Welririx.CDR.CodeEnforcement
 			});
 		}
 
-		/// <summary>Refunds the fee's TotalAmount, at most what was paid on it (at cost for at-cost fees).</summary>
+		/// <summary>Refunds the fee's TotalAmount, at most what was paid on it (at cost for at-cost fees,
+		/// what is still on the deposit for deposit fees, which it takes off the deposit too).</summary>
 		public Result RefundFee(IFee fee, IFeeTransaction tran, ISupervisorApproval approval)
 		{
 			return InTransaction("RefundFee", () =>
@@ -206,6 +207,8 @@ namespace Welririx.CDR.CodeEnforcement
 				decimal paid = stored.TotalPaidAtCost != 0m ? stored.TotalPaidAtCost : stored.TotalPaidAmount;
 				if (fee.TotalAmount <= 0m || fee.TotalAmount > paid) return Ledger.Fail(2287995, "Invalid Refund Amount");
 				Ledger.Post(AppKey, fee.ApplicationFeeKey, 0, Ledger.FeeLedger, "Refund", fee.TotalAmount, tran, Approver(approval), CurrentUser);
+				if (stored.IsDeposit)
+					Ledger.Post(AppKey, fee.ApplicationFeeKey, 0, Ledger.DepositLedger, "DepositRefund", -fee.TotalAmount, tran, Approver(approval), CurrentUser);
 				return Result.Success;
 			});
 		}
@@ -269,8 +272,8 @@ namespace Welririx.CDR.CodeEnforcement
 		/// <summary>
 		/// Pays the selected fees (TotalAmount owed each, discount fees negative): the discounts,
 		/// then the overpayment credit, then the payments in turn settle the fees; each payment is
-		/// stored awaiting confirmation, escrow payments draw their account, and what the payments
-		/// leave over becomes overpayment credit.
+		/// stored awaiting confirmation (escrow payments draw their account and are paid at once),
+		/// and what the payments leave over becomes overpayment credit.
 		/// </summary>
 		public Result ApplyRegularPayments(ICaseContact payer, ComponentList payments, ComponentList selectedFees, ISupervisorApproval approval)
 		{
@@ -350,12 +353,12 @@ namespace Welririx.CDR.CodeEnforcement
 			}
 			p.PaymentKey = Ledger.Db.Insert("INSERT INTO FeePayment (ApplicationKey, CaseContactKey, ContactKey, PaymentMethod, PaymentAmount, AmountConfirmed, PaymentDateTime, Status, "
 				+ "CardType, CardNumber, CardholderName, CardBank, CardAuthorization, CardExpirationDate, CheckNumber, CheckIssuingBank, CheckAccountholderName, CheckwriterID, "
-				+ "EscrowAccountNumber, TakenBy, Comments) VALUES (@p0, @p1, @p2, @p3, @p4, 0, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15, @p16, @p17, @p18, @p19)",
+				+ "EscrowAccountNumber, TakenBy, Comments) VALUES (@p0, @p1, @p2, @p3, @p4, @p20, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15, @p16, @p17, @p18, @p19)",
 				AppKey, payer.CaseContactKey, payer.Contact.ContactKey, p.PaymentMethod.ToString(), p.PaymentAmount,
-				p.PaymentDateTime.Year > 1 ? p.PaymentDateTime : ServerApplication.GetDateNow(), FeePayment.Awaiting,
+				p.PaymentDateTime.Year > 1 ? p.PaymentDateTime : ServerApplication.GetDateNow(), escrow.Length > 0 ? FeePayment.Paid : FeePayment.Awaiting,
 				p.CardType ?? "", p.CardNumber ?? "", p.CardholderName ?? "", p.CardBank ?? "", p.CardAuthorization ?? "",
 				card ? (object)p.CardExpirationDate : null, p.CheckNumber ?? "", p.CheckIssuingBank ?? "", p.CheckAccountholderName ?? "", p.CheckwriterID ?? "",
-				escrow, p.TakenBy == null ? "" : p.TakenBy.UserName ?? "", p.Comments ?? "");
+				escrow, p.TakenBy == null ? "" : p.TakenBy.UserName ?? "", p.Comments ?? "", escrow.Length > 0 ? p.PaymentAmount : 0m);
 			return Result.Success;
 		}
 

@@ -302,7 +302,9 @@ namespace Welririx.CDR.CodeEnforcement
             IFeePayment feePayment = (IFeePayment)CompList.GetByID(m_FeePayment);
             if (caseComp != null && feePayment != null)
             {
-                // Updates AmountConfirmed in memory before the case saves the payment.
+                // Updates AmountConfirmed in memory before the case saves the payment; a refused
+                // save restores it.
+                decimal dmConfirmedBefore = feePayment.AmountConfirmed;
                 success = CalculateAmountConfirmed();
                 if (success && (feePayment.AmountConfirmed <= feePayment.PaymentAmount) && rslt.IsSuccess)
                 {
@@ -311,6 +313,10 @@ namespace Welririx.CDR.CodeEnforcement
                     {
                         SetViewPage(PagePath + "/CaseFeeConfirmReceipt.aspx");
                         AddCurrentPage("CaseFeeConfirmReceipt.aspx");                        
+                    }
+                    else
+                    {
+                        feePayment.AmountConfirmed = dmConfirmedBefore;
                     }
                 }
             }

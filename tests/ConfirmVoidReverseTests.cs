@@ -28,14 +28,25 @@ namespace Welririx.CDR.Tests
 		}
 
 		[Fact]
-		public void ConfirmingMoreThanThePaymentIsRefused()
+		public void ARefusedAmountIsNotKeptAndEscrowPaymentsAreNotAwaitingConfirmation()
 		{
 			JobDriver job = JobDriver.Start("CaseFeeConfirmApplet", 2);
 			job.Click("btnNext", "gFeeConfirmGrid$sel", "20");
 			job.Click("btnConfirm", "uccFeePaymentSwap_ebConfirmAmt", "250");
 			Assert.Contains("Invalid Confirmed Amount", job.Html);
+			job.Click("btnConfirm", "uccFeePaymentSwap_ebConfirmAmt", "-50");
+			job.Click("btnConfirm", "uccFeePaymentSwap_ebConfirmAmt", "150");
 			Assert.Equal("Awaiting", Status(20));
-			Assert.Equal(0m, Db.GetDecimal(Db.Scalar("SELECT AmountConfirmed FROM FeePayment WHERE PaymentKey = 20")));
+			Assert.Equal(150m, Db.GetDecimal(Db.Scalar("SELECT AmountConfirmed FROM FeePayment WHERE PaymentKey = 20")));
+
+			JobDriver pay = JobDriver.Start("CaseFeePayApplet", 3);
+			pay.Post("gFeePayGrid", "select", "gFeePayGrid$sel", "20", "gContacts$sel", "4");
+			pay.Post("gFeePayments", "addrow", "gFeePayGrid$sel", "20", "gContacts$sel", "4");
+			pay.Click("btnSave", "ddbPaymentMethod", "Escrow", "ebPaymentAmt", "60", "uccFeePaymentSwap_gEscrowAccount$sel", "ESC-2001");
+			pay.Click("btnPay", "gFeePayGrid$sel", "20", "gContacts$sel", "4");
+			Assert.NotNull(pay.Closed);
+			Assert.Equal("Paid", Db.Scalar("SELECT Status FROM FeePayment WHERE PaymentMethod = 'Escrow'"));
+			Assert.DoesNotContain("Escrow", JobDriver.Start("CaseFeeConfirmApplet", 3).Html);
 		}
 
 		[Fact]

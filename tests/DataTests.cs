@@ -126,7 +126,7 @@ namespace Welririx.CDR.Tests
 			var feeKeys = new int[(int)APFeeBalances.COUNT];
 			feeKeys[(int)APFeeBalances.SelectedFees] = 13;
 			c.Application.GetAllBalances(selected, APFeeBalanceFlags.For_Selected_Fees | APFeeBalanceFlags.Include_Discount_Fees | APFeeBalanceFlags.Ignore_Refunds, feeKeys, CDRProductFamily.Case);
-			Assert.Equal(-25m, selected[(int)APFeeBalances.SelectedFees]);
+			Assert.Equal(0m, selected[(int)APFeeBalances.SelectedFees]);
 		}
 
 		[Fact]

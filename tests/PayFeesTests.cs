@@ -72,7 +72,7 @@ namespace Welririx.CDR.Tests
 			Assert.DoesNotContain("Select an escrow account", job.Html);
 			job.Click("btnPay", "gFeePayGrid$sel", "20", "gFeePayGrid$sel", "21", "gContacts$sel", "4");
 			Assert.NotNull(job.Closed);
-			Assert.Equal(2L, Db.Scalar("SELECT COUNT(*) FROM FeePayment WHERE ApplicationKey = 3 AND CaseContactKey = 4 AND Status = 'Awaiting'"));
+			Assert.Equal(2L, Db.Scalar("SELECT COUNT(*) FROM FeePayment WHERE ApplicationKey = 3 AND CaseContactKey = 4 AND PaymentMethod IN ('Escrow', 'Cash')"));
 		}
 
 		private static Case Load(int key)

@@ -51,19 +51,25 @@ namespace Welririx.CDR.Tests
 		}
 
 		[Fact]
-		public void DiscountsLowerTheRefundAfterConfirmation()
+		public void OnlyDiscountsPaidOnTheFeeLowerTheRefundAndADepositIsRefundedOnce()
 		{
-			JobDriver job = Detail(2, 13).Click("btnRefund", "ebRefundAmount", "200", "ebAdjReason", "", "ebAuth", "", "ebComments", "");
-			Assert.Contains("175", job.Html);
-			Assert.Contains("can be refunded", job.Html);
-			job.Click("btnOK");
-			Assert.NotNull(job.Closed);
-			Assert.Equal(175m, Refunded(13));
+			Assert.NotNull(Detail(2, 13).Click("btnRefund", "ebRefundAmount", "200", "ebAdjReason", "", "ebAuth", "", "ebComments", "").Closed);
+			Assert.Equal(200m, Refunded(13));
 
-			JobDriver cancelled = Detail(2, 13).Click("btnRefund", "ebRefundAmount", "20", "ebAdjReason", "", "ebAuth", "", "ebComments", "");
-			cancelled.Click("btnCancel");
-			Assert.NotNull(cancelled.Closed);
-			Assert.Equal(175m, Refunded(13));
+			JobDriver pay = JobDriver.Start("CaseFeePayApplet", 2);
+			pay.Post("gFeePayGrid", "select", "gFeePayGrid$sel", "10", "gFeePayGrid$sel", "15", "gContacts$sel", "2");
+			pay.Post("gFeePayments", "addrow", "gFeePayGrid$sel", "10", "gFeePayGrid$sel", "15", "gContacts$sel", "2");
+			pay.Click("btnSave", "ddbPaymentMethod", "Cash", "ebPaymentAmt", "85");
+			Assert.NotNull(pay.Click("btnPay", "gFeePayGrid$sel", "10", "gFeePayGrid$sel", "15", "gContacts$sel", "2").Closed);
+			JobDriver job = Detail(2, 10).Click("btnRefund", "ebRefundAmount", "150", "ebAdjReason", "", "ebAuth", "", "ebComments", "");
+			Assert.Contains("$125 can be refunded", job.Html);
+			Assert.NotNull(job.Click("btnOK").Closed);
+			Assert.Equal(125m, Refunded(10));
+
+			Assert.NotNull(Detail(3, 23).Click("btnRefund", "ebRefundAmount", "100", "ebAdjReason", "", "ebAuth", "", "ebComments", "").Closed);
+			Assert.Equal(150m, Db.GetDecimal(Db.Scalar("SELECT SUM(Amount) FROM FeeTransaction WHERE Ledger = 'Deposit' AND ApplicationFeeKey = 23")));
+			JobDriver.Start("CaseFeeClearDepositsApplet", 3).Click("btnClear", "gDepositAccts$sel", "23", "ebBudgetNo", "200-2210", "ebAdjReason", "", "ebAuth", "", "ebComments", "");
+			Assert.Contains("value=\"0.00\"", Detail(3, 23).Html);
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace Welririx.CDR
 
 		/// <summary>
 		/// Balances of fees, by the caller's index scheme: for the selected fee (APFeeBalances),
-		/// its balance without refunds plus what the discount fees still owe; otherwise
+		/// its balance without refunds plus what discount fees paid on it (negative); otherwise
 		/// (BalancesIndices) the fee's balance.
 		/// </summary>
 		public Result GetAllBalances(decimal[] balances, APFeeBalanceFlags flags, int[] keys, CDRProductFamily family)
@@ -67,7 +67,7 @@ namespace Welririx.CDR
 				string refunds = (flags & APFeeBalanceFlags.Ignore_Refunds) != 0 ? " AND TransactionType <> 'Refund'" : "";
 				decimal balance = Ledger.Sum("Ledger = 'Fee' AND ApplicationFeeKey = @p0" + refunds, key);
 				if ((flags & APFeeBalanceFlags.Include_Discount_Fees) != 0)
-					balance += Ledger.Sum("Ledger = 'Fee' AND ApplicationKey = @p0 AND ApplicationFeeKey IN (SELECT ApplicationFeeKey FROM Fee WHERE ApplicationKey = @p0 AND TotalAmount < 0)", ApplicationKey);
+					balance += Ledger.Sum("Ledger = 'Fee' AND ApplicationFeeKey = @p0 AND TransactionType = 'DiscountApplied'", key);
 				balances[(int)APFeeBalances.SelectedFees] = balance;
 			}
 			else

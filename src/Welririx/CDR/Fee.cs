@@ -141,8 +141,9 @@ namespace Welririx.CDR
 			Balance = db.GetDecimal(row["Balance"]);
 			decimal paid = db.GetDecimal(row["Paid"]);
 			TotalPaidAtCost = IsAtCost ? paid : 0m;
-			TotalPaidAmount = IsAtCost ? 0m : paid;
 			TotalDepositAmount = db.GetDecimal(row["DepositBalance"]);
+			// What a deposit fee can give back is at most what is still on its deposit.
+			TotalPaidAmount = IsAtCost ? 0m : IsDeposit ? Math.Min(paid, TotalDepositAmount) : paid;
 			IsWaived = Ledger.Flag(row["IsWaived"]);
 			IsHiddenInApplication = Ledger.Flag(row["IsHiddenInApplication"]);
 			IsBillLiened = Ledger.Flag(row["IsBillLiened"]);
