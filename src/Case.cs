@@ -177,7 +177,7 @@ namespace Welririx.CDR.CodeEnforcement
 			});
 		}
 
-		/// <summary>Charges each fee again from its fee type's value and quantity, within its minimum and maximum.</summary>
+		/// <summary>Charges each fee again from its fee type's value and its own quantity, within its minimum and maximum.</summary>
 		public Result RecalculateFees(ArrayList feeKeys)
 		{
 			return InTransaction("RecalculateFees", () =>
@@ -187,10 +187,10 @@ namespace Welririx.CDR.CodeEnforcement
 					var fee = new Fee { ApplicationFeeKey = Convert.ToInt32(k) };
 					if (!OwnsFee(fee.ApplicationFeeKey) || !fee.LoadByKey().IsSuccess) return Ledger.Fail(2287994, "The fee is not on this case.");
 					var type = (FeeType)fee.FeeTypeVersion.FeeType;
-					decimal total = type.Total(type.Value, type.Quantity);
+					decimal total = type.Total(type.Value, fee.Quantity);
 					if (total != fee.TotalCharged)
 						Ledger.Post(AppKey, fee.ApplicationFeeKey, 0, Ledger.FeeLedger, "Recalculation", total - fee.TotalCharged, new FeeTransaction { BudgetNumber = type.BudgetNumber }, "", CurrentUser);
-					Ledger.Db.Execute("UPDATE Fee SET Value = @p0, Quantity = @p1, TotalAmount = @p2 WHERE ApplicationFeeKey = @p3", type.Value, type.Quantity, total, fee.ApplicationFeeKey);
+					Ledger.Db.Execute("UPDATE Fee SET Value = @p0, TotalAmount = @p1 WHERE ApplicationFeeKey = @p2", type.Value, total, fee.ApplicationFeeKey);
 				}
 				return Result.Success;
 			});
@@ -410,12 +410,12 @@ namespace Welririx.CDR.CodeEnforcement
 			return r;
 		}
 
-		/// <summary>Moves part of this case's overpayment credit to the target case (loaded by key or number).</summary>
+		/// <summary>Moves part of this case's overpayment credit to the target case (loaded by its number, else by key).</summary>
 		public Result TransferOverPayments(ICase target, IFeeTransaction tran)
 		{
 			return InTransaction("TransferOverPayments", () =>
 			{
-				Result loaded = target.CaseKey > 1 ? target.LoadByKey() : target.LoadByID();
+				Result loaded = !string.IsNullOrEmpty(target.CaseNumber) ? target.LoadByID() : target.LoadByKey();
 				if (!loaded.IsSuccess || loaded.IsNoDataFound) return Ledger.Fail(2288012, "The case to transfer to does not exist.");
 				if (target.CaseKey == CaseKey) return Ledger.Fail(2288013, "The credit cannot be transferred to the same case.");
 				decimal credit = -Ledger.Credit(AppKey);

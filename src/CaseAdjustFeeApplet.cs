@@ -482,9 +482,13 @@ namespace Welririx.CDR.CodeEnforcement
                         IFee currFee = (IFee)CompList.GetByID(m_Fee);
                         IFee oldFee = (IFee)CompList.GetByID(m_OldFee);
 
-                        // Recomputes TotalAmount from the posted value and quantity before saving,
-                        // in case the change events did not fire.
-                        res = OnValueChange();
+                        // Recomputes TotalAmount from the posted value and quantity before saving
+                        // when either changed, in case the change events did not fire.
+                        if (currFee == null || oldFee == null
+                            || currFee.Value != oldFee.Value || currFee.Quantity != oldFee.Quantity)
+                        {
+                            res = OnValueChange();
+                        }
 
                         if (res.IsSuccess && this.CurrentUser.HasPurchasedServerLicense("CDR Billing"))
                         {

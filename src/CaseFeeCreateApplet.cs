@@ -387,15 +387,17 @@ namespace Welririx.CDR.CodeEnforcement
               if (newTotalDue < 0.0m)
               {
                 string message = "The credit or, discount fee amount exceeds the unpaid fee amount. \r\n Do you wish to continue ?";
+                // The answer is handed on with the caller's source.
+                object source = (objValues != null && objValues.Length > 0) ? objValues[0] : "";
                 res += OpenMessageBox(message,
                   Welririx.UI.Web.Controls.CmdShowMessageBox.MessageBoxType.Question,
-                  new EventDelegate(OnContinueWithFeeAdd),
+                  new EventDelegate(answer => OnContinueWithFeeAdd(answer[0], source)),
                   Welririx.UI.Web.Controls.CmdShowMessageBox.MessageBoxButton.YesNo);
               }
               else
               {
                 // The first element is the dialog answer and the second the caller's source,
-                // matching what the message box passes back.
+                // as the question's callback above passes them.
                 object[] values = { "YES", "" };
                 if (objValues != null && objValues.Length > 0 && objValues[0] is string)
                 {

@@ -259,8 +259,7 @@ namespace Welririx.CDR.CodeEnforcement
 			// Parse the Grid and make an array list of the Application Fee Keys the user selected
 			GetSelectedFees(alSelectedFees);
 			string txtControlName = "ebTotalSelectedFees";
-			// The total is set even when nothing is selected; GetSelectedFees leaves the previous
-			// total in place in that case.
+			// The total is set even when nothing is selected; it is then 0.
 			SetControlValue(txtControlName, m_TotalSelectedFees);
 
 			#region Manage WaivePenalty button Security
@@ -451,12 +450,12 @@ namespace Welririx.CDR.CodeEnforcement
 
 				if (gridState != null)
 				{
+					// Reset our total selected fee variable
+					m_TotalSelectedFees = (decimal).0;
+
 					// Check for the selected rows count
 					if (gridState.SelectedRows.Count > 0)
 					{
-						// Reset our total selected fee variable
-						m_TotalSelectedFees = (decimal).0;
-
 						// Clear the session list of keys
 						SelectedFeesList.Clear();
 

@@ -28,6 +28,18 @@ namespace Welririx.CDR.Tests
 		}
 
 		[Fact]
+		public void SavingWithTheValueAndQuantityUnchangedKeepsTheMinimum()
+		{
+			JobDriver.Start("CaseFeeCreateApplet", 2).Post("ebFeeCode", "change", "ebFeeDescription", "Reinspection Fee", "ebFeeCode", "INSP-02")
+				.Click("btnSaveClose", "ddbWaive", "None");
+			int fee = Db.GetInt(Db.Scalar("SELECT MAX(ApplicationFeeKey) FROM Fee"));
+			Assert.Equal(100m, Balance(fee));
+			OpenDetail(fee).Click("nbbtnSave", "cbAjustFee", "on", "ebQtyDecVal", "1", "ebValueDecVal", "75", "ddbWaive", "None", "ebComments", "Noted", "ebAdjustmentReason", "");
+			Assert.Equal(100m, Balance(fee));
+			Assert.Equal(0L, Db.Scalar("SELECT COUNT(*) FROM FeeTransaction WHERE TransactionType = 'Adjustment' AND ApplicationFeeKey = @p0", fee));
+		}
+
+		[Fact]
 		public void UntickingAdjustRestoresTheLoadedAmounts()
 		{
 			JobDriver job = OpenDetail(11);

@@ -87,11 +87,12 @@ namespace Welririx.CDR.Tests
 			job.Post("ebFeeCode", "change", "ebFeeDescription", "Hardship Discount", "ebFeeCode", "DSC-01");
 			job.Post("ebQtyDecVal", "change", "ebQtyDecVal", "10");
 			long before = FeeCount(4);
-			job.Click("btnSave", "ddbWaive", "None");
+			job.Click("btnSaveClose", "ddbWaive", "None");
 			Assert.Contains("Do you wish to continue", job.Html);
 			Assert.Equal(before, FeeCount(4));
 			job.Answer("Yes");
 			Assert.Equal(before + 1, FeeCount(4));
+			Assert.NotNull(job.Closed);
 		}
 	}
 }

@@ -63,6 +63,9 @@ namespace Welririx.CDR.Tests
 			Assert.Contains("CE-2026-0001", job.Html);
 			job.Click("btnSelect", "gCases$sel", "CE-2026-0001");
 			Assert.Contains("value=\"CE-2026-0001\"", job.Html);
+			job.Click("btnTransfer", "ebTransferTo", "CE-2026-0099", "ebTransferAmt", "20", "ebAdjReason", "", "ebAuth", "", "ebComments", "");
+			Assert.Contains("The case to transfer to does not exist.", job.Html);
+			Assert.Equal(-40m, Credit(2));
 			job.Click("btnTransfer", "ebTransferTo", "CE-2026-0001", "ebTransferAmt", "20", "ebAdjReason", "Same owner", "ebAuth", "", "ebComments", "");
 			Assert.NotNull(job.Closed);
 			Assert.Equal(-40m, Credit(3));

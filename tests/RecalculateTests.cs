@@ -21,6 +21,16 @@ namespace Welririx.CDR.Tests
 			Assert.Equal(150m, Db.GetDecimal(Db.Scalar("SELECT TotalAmount FROM Fee WHERE ApplicationFeeKey = 20")));
 		}
 
+		[Fact]
+		public void RecalculatingKeepsTheFeesOwnQuantity()
+		{
+			JobDriver.Start("CaseFeeRecalculateApplet", 2).Click("btnRecalculate", "gFeeRecalcGrid$sel", "11");
+			Assert.Equal(150m, Balance(11));
+			Db.Execute("UPDATE FeeType SET Value = @p0 WHERE FeeTypeKey = 3", 80m);
+			JobDriver.Start("CaseFeeRecalculateApplet", 2).Click("btnRecalculate", "gFeeRecalcGrid$sel", "11");
+			Assert.Equal(160m, Balance(11));
+		}
+
 		private static JobDriver StartTask(string config)
 		{
 			var job = new JobDriver();

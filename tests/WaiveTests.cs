@@ -43,6 +43,9 @@ namespace Welririx.CDR.Tests
 		public void WaiveWithNothingSelectedSaysSoAndChangesNothing()
 		{
 			JobDriver job = JobDriver.Start("CaseFeeWaiveApplet", 2);
+			job.Post("gFeeWaiveGrid", "select", "gFeeWaiveGrid$sel", "10");
+			job.Post("gFeeWaiveGrid", "select");
+			Assert.Contains("value=\"0.00\"", job.Html);
 			job.Click("btnWaive", "ebWaiveComment", "x");
 			Assert.Null(job.Closed);
 			Assert.Contains("There are no selected fees", job.Html);
