@@ -1004,7 +1004,7 @@ namespace Welririx.CDR.CodeEnforcement
 									if (objPaymentEntry != null)
 									{
 										objPaymentEntry = (IPayment)objDictionaryEntry.Value;
-										if (objPaymentEntry != null && objPaymentEntry.EscrowAccount.AccountNumber == ((String)GetStateValue(m_EscrowAccountID)))
+										if (objPaymentEntry != null && objPaymentEntry.EscrowAccount != null && objPaymentEntry.EscrowAccount.AccountNumber == ((String)GetStateValue(m_EscrowAccountID)))
 										{
 											OpenMessageBox("Escrow account already used for payment.");
 											return result;
@@ -1104,8 +1104,7 @@ namespace Welririx.CDR.CodeEnforcement
 				ISupervisorApproval objSupervisorApproval = (ISupervisorApproval)CompList.GetByID(m_SupervisorApproval);
 				if (objSupervisorApproval != null)
 				{
-					// A blank or single-space user name skips the checks, and the modal closes
-					// into the save as if approved.
+					// A blank or single-space user name is refused; the approval needs a supervisor.
 					if ((objSupervisorApproval.Supervisor.UserName.Length > 0) && (objSupervisorApproval.Supervisor.UserName.CompareTo(" ") != 0))                    
 					{
 						result = objSupervisorApproval.Supervisor.Load();
@@ -1143,6 +1142,11 @@ namespace Welririx.CDR.CodeEnforcement
 								}
 							}
 						}
+					}
+					else
+					{
+						SetValidationMessage("ebUserName", "A supervisor user name is required");
+						isValio = false;
 					}
 					if (result.IsSuccess)
 					{

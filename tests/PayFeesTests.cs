@@ -75,6 +75,23 @@ namespace Welririx.CDR.Tests
 			Assert.Equal(2L, Db.Scalar("SELECT COUNT(*) FROM FeePayment WHERE ApplicationKey = 3 AND CaseContactKey = 4 AND PaymentMethod IN ('Escrow', 'Cash')"));
 		}
 
+		[Fact]
+		public void EscrowAboveTheAvailableBalanceNeedsASupervisorsNameAndPassword()
+		{
+			JobDriver job = JobDriver.Start("CaseFeePayApplet", 3);
+			job.Post("gFeePayGrid", "select", "gFeePayGrid$sel", "20", "gFeePayGrid$sel", "21", "gContacts$sel", "4");
+			job.Post("gFeePayments", "addrow", "gFeePayGrid$sel", "20", "gFeePayGrid$sel", "21", "gContacts$sel", "4");
+			job.Click("btnSave", "ddbPaymentMethod", "Escrow", "ebPaymentAmt", "120", "uccFeePaymentSwap_gEscrowAccount$sel", "ESC-2001");
+			job.Click("btnPay", "gFeePayGrid$sel", "20", "gFeePayGrid$sel", "21", "gContacts$sel", "4");
+			Assert.Contains("Supervisor Approval", job.Html);
+			job.Click("btnApprove", "ebUserName", " ", "ebPassword", "");
+			Assert.Contains("A supervisor user name is required", job.Html);
+			Assert.Equal(0L, Db.Scalar("SELECT COUNT(*) FROM FeePayment WHERE PaymentMethod = 'Escrow'"));
+			job.Click("btnApprove", "ebUserName", "super", "ebPassword", "super123");
+			Assert.NotNull(job.Closed);
+			Assert.Equal(30m, Db.GetDecimal(Db.Scalar("SELECT AccountBalance FROM EscrowAccount WHERE AccountNumber = 'ESC-2001'")));
+		}
+
 		private static Case Load(int key)
 		{
 			var c = new Case { CaseKey = key };
