@@ -192,10 +192,10 @@ namespace Welririx.CDR.CodeEnforcement
             Stack pageNav = (Stack)GetStateValue(m_PageNav);
             if (pageNav != null)
             {
-                // Pops the current page and peeks at the one below; with a single entry the Peek
-                // throws on an empty stack.
+                // Pops the current page and the one below, which the caller pushes again; with a
+                // single entry the second Pop throws on an empty stack.
                 pageNav.Pop();
-                strPrevPage = (string)pageNav.Peek();
+                strPrevPage = (string)pageNav.Pop();
 
             }
             return strPrevPage;

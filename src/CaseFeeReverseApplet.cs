@@ -222,8 +222,8 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 
 		/// <summary>
-		/// Pops the current page and returns the one under it. Pop or Peek throws on an empty
-		/// stack, so this needs at least two entries.
+		/// Pops the current page and the one under it, and returns that one. Pop throws on an
+		/// empty stack, so this needs at least two entries.
 		/// </summary>
 		private string GetPreviousPage()
 		{
@@ -232,7 +232,7 @@ namespace Welririx.CDR.CodeEnforcement
 			if (stPageNav != null)
 			{
 				stPageNav.Pop();
-				sCurrPage = (string)stPageNav.Peek();
+				sCurrPage = (string)stPageNav.Pop();
 			}
 			return sCurrPage;
 		}
@@ -271,7 +271,7 @@ namespace Welririx.CDR.CodeEnforcement
 			{
 				// After SetViewPage the previous page is pushed again, because GetPreviousPage
 				// popped both it and the current page. For example, stack [Detail, Grid] becomes
-				// [Grid] and then [Grid, Grid].
+				// [] and then [Grid].
 				sPreviousPageUrl = PagePath + "/" + sPreviousPage;
 				SetViewPage(sPreviousPageUrl);
 				AddCurrentPage(sPreviousPage);
@@ -309,7 +309,8 @@ namespace Welririx.CDR.CodeEnforcement
 		public Result OnFeePaymentReverse()
 		{
 			Result result = Result.Success;
-			if (ValidatePageControls())
+			bool bValid = ValidatePageControls();
+			if (bValid)
 			{
 				ICase caseRef = ((ICase) (CompList.GetByID(m_Case)));
 
@@ -338,9 +339,9 @@ namespace Welririx.CDR.CodeEnforcement
 					result += caseRef.ReversePaymentBilling(payment);
 				}
 			}
-			// The view closes only when the reverse succeeds, so a failed result leaves the detail
-			// page open.
-			if (result.IsSuccess)
+			// The view closes only when the page is valid and the reverse succeeds, so invalid
+			// input or a failed result leaves the detail page open.
+			if (bValid && result.IsSuccess)
 			{
 				result += OnFeeReverseClose();
 			}

@@ -50,6 +50,18 @@ namespace Welririx.CDR.Tests
 		}
 
 		[Fact]
+		public void PreviousGoesBackToTheGridAndLeavesOnlyItOnThePageStack()
+		{
+			foreach (string[] job in new[] { new[] { "CaseFeeConfirmApplet", "2", "gFeeConfirmGrid$sel", "20" }, new[] { "CaseFeeReverseApplet", "3", "gFeeReverseGrid$sel", "24" } })
+			{
+				JobDriver d = JobDriver.Start(job[0], int.Parse(job[1]));
+				d.Click("btnNext", job[2], job[3]).Click("btnPrevious").Click("btnNext", job[2], job[3]).Click("btnPrevious");
+				Assert.Contains("Grid.aspx", d.Url);
+				Assert.Single((System.Collections.Stack)d.Applet.GetStateValue("PageNav"));
+			}
+		}
+
+		[Fact]
 		public void VoidingAnAwaitingPaymentGivesItsFeesAndCreditBack()
 		{
 			JobDriver job = JobDriver.Start("CaseFeeVoidApplet", 4);
