@@ -507,9 +507,9 @@ namespace Welririx.CDR.CodeEnforcement
 
                         if (oldFee != null && currFee != null && res.IsSuccess)
                         {
-                            string reason = (string)GetControlValue("ebAdjustmentReason");
-                            // When no reason control value is posted, ModifyFee is skipped but res
-                            // is still successful, so the view closes without saving.
+                            // A reason that is not posted (the box is disabled while Adjust is
+                            // unticked) counts as blank, so the other edits are still saved.
+                            string reason = Converter.CastToString(GetControlValue("ebAdjustmentReason"));
                             if (reason != null)
                             {
                                 res = currFee.ModifyFee(oldFee, reason);       // AdjustFee 
@@ -776,7 +776,7 @@ namespace Welririx.CDR.CodeEnforcement
 										{
 											fee.Clear();
 											fee.ApplicationFeeKey = feeKey;
-											fee.LoadByKey();
+											res = fee.LoadByKey();
 
 											// must this be true?, otherwise billing information will be removed
 											fee.TotalAmount = fee.TotalCharged;

@@ -537,8 +537,8 @@ namespace Welririx.CDR.CodeEnforcement
             Result result = Result.Success;
 
             Welririx.CDR.IFee fee = (Welririx.CDR.IFee)CompList.GetByID(m_Fee);
-            // If the balance lookup fails, the output stays equal to the requested amount and the
-            // check in CheckAvailRefundBalance passes.
+            // If the balance lookup fails, the output stays equal to the requested amount and
+            // CheckAvailRefundBalance refuses the refund.
             dmAvailRefundBal = fee.TotalAmount;
 
             decimal dmRefundableBalance = 0.0M;
@@ -579,12 +579,16 @@ namespace Welririx.CDR.CodeEnforcement
             Welririx.CDR.IFee fee = (Welririx.CDR.IFee)CompList.GetByID(m_Fee);
             if (null != fee)
             {
-                // The Result of this call is ignored; only the output amount is used.
-                this.GetAvailRefundBalance(out dmAvailRefundBal);
-
+                // A failed balance lookup refunds nothing.
+                Result result = this.GetAvailRefundBalance(out dmAvailRefundBal);
+                if (result.HasFailed)
+                {
+                    OpenMessageBox(result.Message);
+                    bValid = false;
+                }
                 // A balance equal to the requested amount passes without confirmation; only a
                 // strictly smaller one opens the popup.
-                if (dmAvailRefundBal < fee.TotalAmount)
+                else if (dmAvailRefundBal < fee.TotalAmount)
                 {
                     this.AddCurrentPage("CaseFeeRefundConfirmMessage.aspx");
                     OpenModalPopupWindow(PagePath + "/CaseFeeRefundConfirmMessage.aspx", 600, 245, "Refund Fee Confirm Message");
@@ -627,7 +631,7 @@ namespace Welririx.CDR.CodeEnforcement
                                             // from a previously selected fee survives the load.
                                             fee.Clear();
                                             fee.ApplicationFeeKey = intFeeKey;
-                                            fee.LoadByKey();
+                                            result = fee.LoadByKey();
                                         }
                                     }
                                     else

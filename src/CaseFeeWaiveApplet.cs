@@ -390,7 +390,7 @@ namespace Welririx.CDR.CodeEnforcement
 					fee.LoadByKey();
 
 					// Check to see if this fee has unpaid penalty > than a penny
-					if (fee.LineItemKey > 1 && fee.TotalUnpaidPenaltyAmount > (decimal)0.1)
+					if (fee.LineItemKey > 1 && fee.TotalUnpaidPenaltyAmount > (decimal)0.01)
 					{
 						// Waive a single penalty from a lineitem
 						ILineItem lineItem = NewComponent<ILineItem>();
