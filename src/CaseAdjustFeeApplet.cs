@@ -36,7 +36,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 		private const string m_Case = "Case";
 
-		private const string m_UnpaindFees = "UnpaidFees";
+		private const string m_UnpaidFees = "UnpaidFees";
 		private const string m_Fee = "Fee";
 		private const string m_OldFee = "OldFee";
 		private const string m_PageNav = "PageNav";		
@@ -167,14 +167,14 @@ namespace Welririx.CDR.CodeEnforcement
 				}
                
 
-                // The m_UnpaindFees entry is the collection that LoadUnPaidFees fills with the
+                // The m_UnpaidFees entry is the collection that LoadUnPaidFees fills with the
                 // fees the user may adjust.
-                if (CompList.GetByID(m_UnpaindFees) == null)
+                if (CompList.GetByID(m_UnpaidFees) == null)
                 {
                     IFeeCollection feesComp = (IFeeCollection)Welririx.Core.ServerApplication.NewComponent("Welririx.CDR.FeeCollection", null, this.CurrentUser);
                     if (feesComp != null)
                     {
-                        CompList.Add(feesComp, m_UnpaindFees);
+                        CompList.Add(feesComp, m_UnpaidFees);
                     }
                 }
 
@@ -556,11 +556,11 @@ namespace Welririx.CDR.CodeEnforcement
 						try
 						{
 							ArrayList alLineItemSetupKeys = new ArrayList();
-							foreach (IBillTypeLineItemSetup btLI in bt.BillTypeLineItemSetups)
+							foreach (IBillTypeLineItemSetup billTypeLineItem in bt.BillTypeLineItemSetups)
 							{
-								if (btLI.LineItemSetup.TypeIndicator == adjType)
+								if (billTypeLineItem.LineItemSetup.TypeIndicator == adjType)
 								{
-									alLineItemSetupKeys.Add(btLI.LineItemSetup.LineItemSetupKey);
+									alLineItemSetupKeys.Add(billTypeLineItem.LineItemSetup.LineItemSetupKey);
 								}
 							}
 							// The search popup is limited to line item setups attached to the
@@ -646,21 +646,21 @@ namespace Welririx.CDR.CodeEnforcement
 						ILineItemSetupCollection c = (ILineItemSetupCollection)NewComponent("Welririx.Billing.LineItemSetupCollection", CurrentUser);
 						if (c != null)
 						{
-							DBOperativeCollection opColl1 = new DBOperativeCollection();
+							DBOperativeCollection conditions = new DBOperativeCollection();
 							// Like on Code with the typed text, limited to the adjustment type
 							// indicator. The nested group adds the effective-date conditions, and
 							// the first match, c[0], is used.
-							opColl1.Add(new IDOperativeByCommonID(@"Billing", @"LineItemSetup.Code", ComparisonOperator.Like, aCode));
-							opColl1.Add(new IDOperativeByCommonID(@"Billing", @"LineItemSetup.TypeIndicator", ComparisonOperator.Equals, adjType));
-							DBOperativeCollection opCollEdit1 = new DBOperativeCollection();
-							opCollEdit1.Add(new IDOperativeByCommonID(@"Billing", @"LineItemSetup.EffectiveDate", ComparisonOperator.LessThanOrEquals, DateTime.Now.Date));
-							opCollEdit1.Add(new IDOperativeByCommonID(@"Billing", @"LineItemSetup.EffectiveDate", ComparisonOperator.IsNotEqualToNULL, @"null"));
-							opColl1.Add(new IDOpNestCollection(opCollEdit1, Concatinator.And, Concatinator.Or));
-							DBOperativeCollection opCollAfter1 = new DBOperativeCollection();
+							conditions.Add(new IDOperativeByCommonID(@"Billing", @"LineItemSetup.Code", ComparisonOperator.Like, aCode));
+							conditions.Add(new IDOperativeByCommonID(@"Billing", @"LineItemSetup.TypeIndicator", ComparisonOperator.Equals, adjType));
+							DBOperativeCollection effectiveDateConditions = new DBOperativeCollection();
+							effectiveDateConditions.Add(new IDOperativeByCommonID(@"Billing", @"LineItemSetup.EffectiveDate", ComparisonOperator.LessThanOrEquals, DateTime.Now.Date));
+							effectiveDateConditions.Add(new IDOperativeByCommonID(@"Billing", @"LineItemSetup.EffectiveDate", ComparisonOperator.IsNotEqualToNULL, @"null"));
+							conditions.Add(new IDOpNestCollection(effectiveDateConditions, Concatinator.And, Concatinator.Or));
+							DBOperativeCollection sortOrder = new DBOperativeCollection();
 							// This sort collection is built but never passed to Load, so c[0]
 							// follows the collection's default order.
-							opCollAfter1.Add(new IDOperativeByCommonID(@"Billing", @"LineItemSetup.LineItemSetupKey", OrderByDirection.Ascending));
-							res += c.Load(opColl1);
+							sortOrder.Add(new IDOperativeByCommonID(@"Billing", @"LineItemSetup.LineItemSetupKey", OrderByDirection.Ascending));
+							res += c.Load(conditions);
 						}
 						else
 						{
@@ -816,7 +816,7 @@ namespace Welririx.CDR.CodeEnforcement
 		{
 			Result res = Result.Success;
 			ICase myCase = (ICase)CompList.GetByID(m_Case);
-			IFeeCollection allFees = (IFeeCollection)CompList.GetByID(m_UnpaindFees);
+			IFeeCollection allFees = (IFeeCollection)CompList.GetByID(m_UnpaidFees);
 
 			// Application keys of 1 or less mean no application, and nothing is loaded.
 			if (myCase != null && myCase.Application.ApplicationKey > 1)
@@ -885,7 +885,7 @@ namespace Welririx.CDR.CodeEnforcement
 			// the amount and budget fields revert.
 			bool isBillLiened = fee.IsBillLiened;
 			string comments = fee.Comments;
-			string waiveError = GetControlValueContaining<string>(@"ddbWaive");
+			string waiveSelection = GetControlValueContaining<string>(@"ddbWaive");
 
 			res = fee.LoadByKey();
 			fee.Comments = comments;
@@ -907,7 +907,7 @@ namespace Welririx.CDR.CodeEnforcement
 				res += CallChildApplet(oFundDelegate, "LoadBudget", new object[] { fee.SourceBudgetNumber.BudgetNumberKey });
 			}
 
-			res += SetControlValueContaining(@"ddbWaive", waiveError);
+			res += SetControlValueContaining(@"ddbWaive", waiveSelection);
 			res += SetControlValueContaining(@"cbLien", isBillLiened);
 
 			if (this.CurrentUser.HasPurchasedServerLicense("CDR Billing"))

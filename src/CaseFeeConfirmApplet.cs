@@ -264,8 +264,8 @@ namespace Welririx.CDR.CodeEnforcement
             IFeePayment feePayment = (IFeePayment)CompList.GetByID(m_FeePayment);
             if (feePayment != null)
             {
-                decimal Amt1 = 0.0M;
-                decimal Amt2 = 0.0M;
+                decimal confirmAmount = 0.0M;
+                decimal totalConfirmed = 0.0M;
                 string strConfirmAmtID = (string)GetStateValue(m_ConfirmAmtID);
 
                 // The control's posted key carries a prefix, so it is found by matching the saved
@@ -277,12 +277,12 @@ namespace Welririx.CDR.CodeEnforcement
                 {
                     // With no posted value the entry counts as 0 and AmountConfirmed stays the
                     // same.
-                    Amt1 = (decimal)objConfirmDecAmt;
+                    confirmAmount = (decimal)objConfirmDecAmt;
                 }
-                Amt2 = (feePayment.AmountConfirmed + Amt1);
-                if (Amt2 <= feePayment.PaymentAmount)
+                totalConfirmed = (feePayment.AmountConfirmed + confirmAmount);
+                if (totalConfirmed <= feePayment.PaymentAmount)
                 {
-                    feePayment.AmountConfirmed += Amt1;
+                    feePayment.AmountConfirmed += confirmAmount;
                 }
                 else
                 {
@@ -333,12 +333,12 @@ namespace Welririx.CDR.CodeEnforcement
 
             // Returns the first posted control key ending with sID, or an empty string when none
             // matches.
-            System.Collections.IDictionaryEnumerator CustomParams = VContext.ControlValues.GetEnumerator();
-            if (CustomParams != null)
+            System.Collections.IDictionaryEnumerator controlValues = VContext.ControlValues.GetEnumerator();
+            if (controlValues != null)
             {
-                while (CustomParams.MoveNext())
+                while (controlValues.MoveNext())
                 {
-                    KeyVal = CustomParams.Key.ToString();
+                    KeyVal = controlValues.Key.ToString();
                     if (KeyVal.EndsWith(sID))
                     {
                         RetVal = KeyVal;

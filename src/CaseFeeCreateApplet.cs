@@ -81,15 +81,15 @@ namespace Welririx.CDR.CodeEnforcement
           CompList.Clear();
         }
         // Add components to the list.
-        ICase case1 = (ICase)(ServerApplication.NewComponent("Welririx.CDR.CodeEnforcement.Case", null, CurrentUser));
-        if (case1 != null)
+        ICase newCase = (ICase)(ServerApplication.NewComponent("Welririx.CDR.CodeEnforcement.Case", null, CurrentUser));
+        if (newCase != null)
         {
-          CompList.Add(case1, m_Case);
+          CompList.Add(newCase, m_Case);
         }
-        IFee fee1 = (IFee)(ServerApplication.NewComponent("Welririx.CDR.Fee", null, CurrentUser));
-        if (fee1 != null)
+        IFee newFee = (IFee)(ServerApplication.NewComponent("Welririx.CDR.Fee", null, CurrentUser));
+        if (newFee != null)
         {
-          CompList.Add(fee1, m_Fee);
+          CompList.Add(newFee, m_Fee);
         }
       }
       catch (Exception e)
@@ -164,36 +164,36 @@ namespace Welririx.CDR.CodeEnforcement
             // be granted or the "WaiveHide" choice is removed.
             PageValidationMode = PageValidationMode.Static;
             // The following hides the waiver options for users who cannot waive a specific fee 
-            string[] GroupPath = new string[8];
-            GroupPath[0] = "CDR";
-            GroupPath[1] = "Code Enforcement";
-            GroupPath[2] = "Case Types";
-            GroupPath[3] = c.CaseType.CaseType;
-            GroupPath[4] = m_Case;
-            GroupPath[5] = "View Case";
-            GroupPath[6] = "View Fees";
-            GroupPath[7] = "Hide Fees";
+            string[] CaseTypePath = new string[8];
+            CaseTypePath[0] = "CDR";
+            CaseTypePath[1] = "Code Enforcement";
+            CaseTypePath[2] = "Case Types";
+            CaseTypePath[3] = c.CaseType.CaseType;
+            CaseTypePath[4] = m_Case;
+            CaseTypePath[5] = "View Case";
+            CaseTypePath[6] = "View Fees";
+            CaseTypePath[7] = "Hide Fees";
 
-            string[] GroupPath2 = new string[9];
-            GroupPath2[0] = "CDR";
-            GroupPath2[1] = "Code Enforcement";
-            GroupPath2[2] = "Status Codes";
-            GroupPath2[3] = m_Case;
-            GroupPath2[4] = "View Case";
-            GroupPath2[5] = "View Fees";
-            GroupPath2[6] = "Hide Fees";
-            GroupPath2[7] = "Status";
-            GroupPath2[8] = c.CaseInfoStatus.Code;
-            Boolean HideOption = !(CurrentUser.HasAccess(GroupPath)) || !(CurrentUser.HasAccess(GroupPath2));
+            string[] StatusPath = new string[9];
+            StatusPath[0] = "CDR";
+            StatusPath[1] = "Code Enforcement";
+            StatusPath[2] = "Status Codes";
+            StatusPath[3] = m_Case;
+            StatusPath[4] = "View Case";
+            StatusPath[5] = "View Fees";
+            StatusPath[6] = "Hide Fees";
+            StatusPath[7] = "Status";
+            StatusPath[8] = c.CaseInfoStatus.Code;
+            Boolean HideOption = !(CurrentUser.HasAccess(CaseTypePath)) || !(CurrentUser.HasAccess(StatusPath));
             if (HideOption)
             {
-              DropDownBox ddb1 = (DropDownBox)FindControl<DropDownBox>(GetDecoratedName("ddbWaive"));
-              if ( ddb1 != null )
+              DropDownBox ddbWaive = (DropDownBox)FindControl<DropDownBox>(GetDecoratedName("ddbWaive"));
+              if ( ddbWaive != null )
               {
                 string HiddenKey = "" ;
                 // The entry is found by value but removed by its display text, because the remove
                 // command takes the text.
-                foreach ( DropDownItem ddi in ddb1.Items )
+                foreach ( DropDownItem ddi in ddbWaive.Items )
                 {
                   if ( ddi.Value == "WaiveHide" )
                   {
@@ -244,17 +244,17 @@ namespace Welririx.CDR.CodeEnforcement
           ft.FeeDescription = f.FeeDescription;
           ft.FeeCode = f.FeeCode;
           ft.CaseType.CaseTypeKey = c.CaseType.CaseTypeKey;
-          DataSetPager ft_table;
-          res = ft.GetFeeTypes(out ft_table);
+          DataSetPager feeTypeTable;
+          res = ft.GetFeeTypes(out feeTypeTable);
           // Fee type info loads only when exactly one fee type with a key matches; a success with
           // no data marks the description invalid.
           if (res.IsSuccess && res.IsNoDataFound == false)
           {
-            if (ft_table.Tables != null && ft_table.Tables.Count > 0
-                && ft_table.Tables[0].Rows.Count == 1
-                && (string.IsNullOrEmpty(ft_table.Tables[0].Rows[0]["APCASEFEETYPEKEY"].ToString()) == false))
+            if (feeTypeTable.Tables != null && feeTypeTable.Tables.Count > 0
+                && feeTypeTable.Tables[0].Rows.Count == 1
+                && (string.IsNullOrEmpty(feeTypeTable.Tables[0].Rows[0]["APCASEFEETYPEKEY"].ToString()) == false))
             {
-              int feeTypeKey = int.Parse(ft_table.Tables[0].Rows[0]["APCASEFEETYPEKEY"].ToString());
+              int feeTypeKey = int.Parse(feeTypeTable.Tables[0].Rows[0]["APCASEFEETYPEKEY"].ToString());
               res += LoadFeeTypeInfo(feeTypeKey);
             }
           }
@@ -369,17 +369,17 @@ namespace Welririx.CDR.CodeEnforcement
         if (c != null && f != null && !cmtlength)
         {
           // fetch the latest update from database
-          ICase c1 = (ICase)(ServerApplication.NewComponent("Welririx.CDR.CodeEnforcement.Case", null, CurrentUser));
+          ICase latestCase = (ICase)(ServerApplication.NewComponent("Welririx.CDR.CodeEnforcement.Case", null, CurrentUser));
 
-          if (c1 != null)
+          if (latestCase != null)
           {
-            c1.CaseKey = c.CaseKey;
-            res += c1.LoadByKey();
+            latestCase.CaseKey = c.CaseKey;
+            res += latestCase.LoadByKey();
 
             if (res.IsSuccess && res.IsNoDataFound == false)
             {
               decimal totalUnpaid = 0.0m;
-              totalUnpaid = c1.Application.TotalUnpaidFees;
+              totalUnpaid = latestCase.Application.TotalUnpaidFees;
               decimal newTotalDue = 0.0m;
               // Negative totals are credits; for example, unpaid 50.00 plus a fee of -80.00 gives
               // -30.00, which asks for confirmation before adding.
@@ -433,9 +433,9 @@ namespace Welririx.CDR.CodeEnforcement
           // current choice.
           rRes += OnWaivedDropDownSelectionChanged();
           // Add valid Fee to Case.Fees collection
-          IFee newF = NewComponent<IFee>();
-          newF.CopyFrom(f, true);
-          rRes = c.AddFee(newF, feeCode);
+          IFee newFee = NewComponent<IFee>();
+          newFee.CopyFrom(f, true);
+          rRes = c.AddFee(newFee, feeCode);
 
           if (rRes.HasFailed)
           {
@@ -518,23 +518,23 @@ namespace Welririx.CDR.CodeEnforcement
         {
           foreach (GridState.GridRow row in gs.SelectedRows)
           {
-            foreach (GridState.GridCell gs_cell in row.Cells)
+            foreach (GridState.GridCell cell in row.Cells)
             {
-              if (gs_cell.Column.ID != null)
+              if (cell.Column.ID != null)
               {
                 // Each selected cell is matched by its binding path; a fee type key above 1 loads
                 // that type's values.
-                if (gs_cell.Column.Bind.CompareTo("FeeType.FeeTypeKey") == 0)
+                if (cell.Column.Bind.CompareTo("FeeType.FeeTypeKey") == 0)
                 {
-                  int feeTypeKey = int.Parse(gs_cell.Value.ToString());
+                  int feeTypeKey = int.Parse(cell.Value.ToString());
                   if (feeTypeKey > 1)
                   {
                     LoadFeeTypeInfo(feeTypeKey);
                   }
                 }
-                else if (gs_cell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeGroup") == 0)
+                else if (cell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeGroup") == 0)
                 {
-                  string feeGroup = gs_cell.Value.ToString();
+                  string feeGroup = cell.Value.ToString();
                   if (feeGroup != null)
                   {
                     string feeGroupID = (string)GetStateValue("FeeGroupID");
@@ -544,17 +544,17 @@ namespace Welririx.CDR.CodeEnforcement
                     }
                   }
                 }
-                else if (gs_cell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeDescription") == 0)
+                else if (cell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeDescription") == 0)
                 {
-                  string feeDesc = gs_cell.Value.ToString();
+                  string feeDesc = cell.Value.ToString();
                   if (feeDesc != null)
                   {
                     SetControlValue("ebFeeDescription", feeDesc);
                   }
                 }
-                else if (gs_cell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeCode") == 0)
+                else if (cell.Column.Bind.CompareTo("FeeType.FeeLibraryType.FeeCode") == 0)
                 {
-                  string feeCode = gs_cell.Value.ToString();
+                  string feeCode = cell.Value.ToString();
                   if (feeCode != null)
                   {
                     SetControlValue("ebFeeCode", feeCode);
@@ -634,24 +634,24 @@ namespace Welririx.CDR.CodeEnforcement
           f.Value = 0;
           f.Quantity = 0;
 
-          ICase C = CompList.GetById<ICase>(m_Case);
-          if (C != null)
-            rRes += C.GetFeeTypeInfo(ref f);
+          ICase theCase = CompList.GetById<ICase>(m_Case);
+          if (theCase != null)
+            rRes += theCase.GetFeeTypeInfo(ref f);
           if (rRes.IsSuccess)
           {
-            decimal calc_total = f.Value * (decimal)f.Quantity;
+            decimal calculatedTotal = f.Value * (decimal)f.Quantity;
             // Minimum and maximum limits apply only when the loaded total differs from value ×
             // quantity rounded to 2 places; they are compared against the unrounded product.
-            if (System.Math.Round(calc_total, 2) != f.TotalAmount)
+            if (System.Math.Round(calculatedTotal, 2) != f.TotalAmount)
             {
-              if (f.FeeTypeVersion.UseMinimumFeeAmount && calc_total < f.FeeTypeVersion.MinimumFeeAmount)
+              if (f.FeeTypeVersion.UseMinimumFeeAmount && calculatedTotal < f.FeeTypeVersion.MinimumFeeAmount)
               {
                 f.TotalAmount = f.FeeTypeVersion.MinimumFeeAmount;
                 Page.AddCommand(new CmdSetPageLevelMsg("", LoadLocalString("MinimumFeeAmountApplied"), true)).Assert("Unable to add page msg");
               }
 
 
-              if (f.FeeTypeVersion.UseMaximumFeeAmount && calc_total > f.FeeTypeVersion.MaximumFeeAmount)
+              if (f.FeeTypeVersion.UseMaximumFeeAmount && calculatedTotal > f.FeeTypeVersion.MaximumFeeAmount)
               {
                 f.TotalAmount = f.FeeTypeVersion.MaximumFeeAmount;
                 Page.AddCommand(new CmdSetPageLevelMsg("", LoadLocalString("MaximumFeeAmountApplied"), true)).Assert("Unable to add page msg");
@@ -660,29 +660,29 @@ namespace Welririx.CDR.CodeEnforcement
 
             rRes += ToChildApplets();
           }
-          string[] GroupPath = new string[8];
-          GroupPath[0] = "CDR";
-          GroupPath[1] = "Code Enforcement";
-          GroupPath[2] = "Case Types";
-          GroupPath[3] = C.CaseType.CaseType;
-          GroupPath[4] = m_Case;
-          GroupPath[5] = "View Case";
-          GroupPath[6] = "View Fees";
-          GroupPath[7] = "Waive Fees";
+          string[] CaseTypePath = new string[8];
+          CaseTypePath[0] = "CDR";
+          CaseTypePath[1] = "Code Enforcement";
+          CaseTypePath[2] = "Case Types";
+          CaseTypePath[3] = theCase.CaseType.CaseType;
+          CaseTypePath[4] = m_Case;
+          CaseTypePath[5] = "View Case";
+          CaseTypePath[6] = "View Fees";
+          CaseTypePath[7] = "Waive Fees";
 
-          string[] GroupPath2 = new string[9];
-          GroupPath2[0] = "CDR";
-          GroupPath2[1] = "Code Enforcement";
-          GroupPath2[2] = "Status Codes";
-          GroupPath2[3] = m_Case;
-          GroupPath2[4] = "View Case";
-          GroupPath2[5] = "View Fees";
-          GroupPath2[6] = "Waive Fees";
-          GroupPath2[7] = "Status";
-          GroupPath2[8] = C.CaseInfoStatus.Code;
+          string[] StatusPath = new string[9];
+          StatusPath[0] = "CDR";
+          StatusPath[1] = "Code Enforcement";
+          StatusPath[2] = "Status Codes";
+          StatusPath[3] = m_Case;
+          StatusPath[4] = "View Case";
+          StatusPath[5] = "View Fees";
+          StatusPath[6] = "Waive Fees";
+          StatusPath[7] = "Status";
+          StatusPath[8] = theCase.CaseInfoStatus.Code;
           // Waiving needs the fee to be waivable and access under both the case type path and the
           // case status path.
-          Boolean IsWaivable = f.IsWaivable && CurrentUser.HasAccess(GroupPath) && CurrentUser.HasAccess(GroupPath2);
+          Boolean IsWaivable = f.IsWaivable && CurrentUser.HasAccess(CaseTypePath) && CurrentUser.HasAccess(StatusPath);
 
           if ( rRes.HasFailed || feeTypeKey == 1 )
           {

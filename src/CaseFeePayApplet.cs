@@ -297,9 +297,9 @@ namespace Welririx.CDR.CodeEnforcement
 						// when it is positive, and now as the date when none is set (year 1).
 						if (sAction.CompareTo("AddPayment") == 0)
 						{
-							decimal m_BalanceAmt = 0.0m;
-							m_BalanceAmt = (decimal)GetStateValue(CaseFeePayApplet.m_BalanceAmt);
-							if (m_BalanceAmt > 0)
+							decimal balanceAmt = 0.0m;
+							balanceAmt = (decimal)GetStateValue(CaseFeePayApplet.m_BalanceAmt);
+							if (balanceAmt > 0)
 							{
 								objPayment.PaymentAmount = (decimal)GetStateValue(CaseFeePayApplet.m_BalanceAmt);
 							}
@@ -326,9 +326,9 @@ namespace Welririx.CDR.CodeEnforcement
 
 						if (sAction.CompareTo("AddPayment") == 0)
 						{
-							decimal m_BalanceAmt = 0.0m;
-							m_BalanceAmt = (decimal)GetStateValue(CaseFeePayApplet.m_BalanceAmt);
-							if (m_BalanceAmt > 0)
+							decimal balanceAmt = 0.0m;
+							balanceAmt = (decimal)GetStateValue(CaseFeePayApplet.m_BalanceAmt);
+							if (balanceAmt > 0)
 							{
 								objBillingPayment.Amount = (decimal)GetStateValue(CaseFeePayApplet.m_BalanceAmt);
 							}
@@ -1097,7 +1097,7 @@ namespace Welririx.CDR.CodeEnforcement
 		public Result OnApproval() 
 		{
 			Result result = Result.Success;
-			bool isValio = true;
+			bool isValid = true;
 			// validate panel controls
 			if (ValidatePageControls())
 			{
@@ -1113,7 +1113,7 @@ namespace Welririx.CDR.CodeEnforcement
 							if (!objSupervisorApproval.Supervisor.Employee.IsSupervisor)
 							{
 								SetValidationMessage("ebUserName", "This user name does not belong to a supervisor");
-								isValio = false;
+								isValid = false;
 							}
                                 //access right
 							else
@@ -1124,7 +1124,7 @@ namespace Welririx.CDR.CodeEnforcement
 								if (!acc)
 								{
 									SetValidationMessage("ebUserName", "This supervisor does not have access right.");
-									isValio = false;
+									isValid = false;
 								}
 								else
 								{
@@ -1137,7 +1137,7 @@ namespace Welririx.CDR.CodeEnforcement
 									if (result.IsSuccess && !bMatch)
 									{
 										SetValidationMessage("ebPassword", "Invalid Password");
-										isValio = false;
+										isValid = false;
 									}
 								}
 							}
@@ -1146,11 +1146,11 @@ namespace Welririx.CDR.CodeEnforcement
 					else
 					{
 						SetValidationMessage("ebUserName", "A supervisor user name is required");
-						isValio = false;
+						isValid = false;
 					}
 					if (result.IsSuccess)
 					{
-						if (isValio)
+						if (isValid)
 							result = this.CloseModalView("OnFeePaymentSave");
 					}
 				}
@@ -1495,7 +1495,7 @@ namespace Welririx.CDR.CodeEnforcement
 				// Primary keys are captured before the transaction because saving can assign
 				// database keys to the in-memory payments. On rollback they are put back so a
 				// retry does not treat the payments as already stored.
-				Dictionary<string, int> backuppedFeePayKeys = BackupOldFeePayKeys();
+				Dictionary<string, int> backedUpFeePayKeys = BackupOldFeePayKeys();
 
 				// start transaction
 				result += objCase.BeginTransaction("PayFee");
@@ -1541,7 +1541,7 @@ namespace Welririx.CDR.CodeEnforcement
 						else
 						{
 							objCase.RollBackTransaction("PayFee");
-							RestoreOldFeePayKeys(backuppedFeePayKeys);
+							RestoreOldFeePayKeys(backedUpFeePayKeys);
 							// A missing payment has already been reported by a message box, so the
 							// result is replaced with an empty one and no second error is shown.
 							if (result.Code == ResultCodesApplet.NoPaymentEntered)
@@ -1555,7 +1555,7 @@ namespace Welririx.CDR.CodeEnforcement
 						// Any exception also rolls back and restores the keys, so the in-memory
 						// payment list matches the database again.
 						result += objCase.RollBackTransaction("PayFee");
-						RestoreOldFeePayKeys(backuppedFeePayKeys);
+						RestoreOldFeePayKeys(backedUpFeePayKeys);
 						OpenErrorBox(ex);
 					}
 				}
@@ -2498,11 +2498,11 @@ namespace Welririx.CDR.CodeEnforcement
 		/// <summary>
 		/// creates a source budget payment grid to add to the payment grid.
 		/// </summary>
-		private void LoadSourceBugetPaymentGrid()
+		private void LoadSourceBudgetPaymentGrid()
 		{
 			// creates a datatable
 			DataTable dtSrcBgtPaymentTable = new DataTable();
-			SetupSourceBugetPaymentGridData(dtSrcBgtPaymentTable);
+			SetupSourceBudgetPaymentGridData(dtSrcBgtPaymentTable);
 			if (m_SrcBgtNoHashTable != null && m_SrcBgtNoHashTable.Count > 0)
 			{
 				// Source-budget rows use local keys that continue from the payment counter. The
@@ -2545,7 +2545,7 @@ namespace Welririx.CDR.CodeEnforcement
 		/// setup the columns for the source budget payment datagrid
 		/// </summary>
 		/// <param name="TempTable"></param>
-		private void SetupSourceBugetPaymentGridData(DataTable TempTable)
+		private void SetupSourceBudgetPaymentGridData(DataTable TempTable)
 		{
 			TempTable.Columns.Add("gcSPaymentKey", typeof(int));
 			TempTable.Columns.Add("gcSSourceBudgetNo", typeof(string));
@@ -3002,8 +3002,8 @@ namespace Welririx.CDR.CodeEnforcement
 					// The credit is capped so it never covers more than the selected fees, and
 					// never above zero. For example, fees of 20 with an overpayment of -30 become
 					// -20, so the amount owed is 0 rather than -10.
-					decimal x = dmOverpayments * -1.0m;
-					if (this.m_TotalSelectedFees <= x)
+					decimal credit = dmOverpayments * -1.0m;
+					if (this.m_TotalSelectedFees <= credit)
 					{
 						dmOverpayments = Math.Max(m_TotalSelectedFees, 0m);
 						dmOverpayments *= -1.0m;

@@ -94,11 +94,11 @@ namespace Welririx.CDR.CodeEnforcement
                 // goes to the error box.
                 int parentKey = (int)objKey;
 
-                ICase Case = (ICase)CompList.GetByID(m_Case);
+                ICase caseComp = (ICase)CompList.GetByID(m_Case);
 
-                Case.CaseKey = parentKey;
+                caseComp.CaseKey = parentKey;
 
-                myResult = Case.LoadByKey();
+                myResult = caseComp.LoadByKey();
 
                 if (myResult.IsSuccess)
                 {

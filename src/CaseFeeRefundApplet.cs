@@ -78,10 +78,10 @@ namespace Welririx.CDR.CodeEnforcement
             {
                 // A fresh stack on every reset means back navigation never reaches pages from an
                 // earlier run of the applet.
-                Stack m_PageStack = new Stack();
-                if (null != m_PageStack)
+                Stack pageStack = new Stack();
+                if (null != pageStack)
                 {
-                    SaveStateValue(m_PageNav, m_PageStack);
+                    SaveStateValue(m_PageNav, pageStack);
                 }
 
                 result = base.SetDefaultValues();
@@ -229,10 +229,10 @@ namespace Welririx.CDR.CodeEnforcement
 
         private void AddCurrentPage(string sCurrentPageUrl)
         {
-            Stack m_PageStack = (Stack)GetStateValue(m_PageNav);
-            if (null != m_PageStack)
+            Stack pageStack = (Stack)GetStateValue(m_PageNav);
+            if (null != pageStack)
             {
-                m_PageStack.Push(sCurrentPageUrl);
+                pageStack.Push(sCurrentPageUrl);
             }
         }
 
@@ -244,11 +244,11 @@ namespace Welririx.CDR.CodeEnforcement
         {
             string sPageUrl = "";
 
-            Stack m_PageStack = (Stack)GetStateValue(m_PageNav);
-            if (null != m_PageStack)
+            Stack pageStack = (Stack)GetStateValue(m_PageNav);
+            if (null != pageStack)
             {
-                m_PageStack.Pop();
-                sPageUrl = (string)m_PageStack.Peek();
+                pageStack.Pop();
+                sPageUrl = (string)pageStack.Peek();
             }
 
             return sPageUrl;
@@ -258,10 +258,10 @@ namespace Welririx.CDR.CodeEnforcement
         {
             string sPageUrl = "";
 
-            Stack m_PageStack = (Stack)GetStateValue(m_PageNav);
-            if (null != m_PageStack)
+            Stack pageStack = (Stack)GetStateValue(m_PageNav);
+            if (null != pageStack)
             {
-                sPageUrl = (string)m_PageStack.Peek();
+                sPageUrl = (string)pageStack.Peek();
             }
 
             return sPageUrl;
@@ -443,19 +443,19 @@ namespace Welririx.CDR.CodeEnforcement
                             }
                             else
                             {
-                                AccessControl.IAccessUser m_accUser = (AccessControl.IAccessUser)ServerApplication.NewComponent("Welririx.Core.AccessControl.AccessUser", null, CurrentUser);
-                                if (null != m_accUser)
+                                AccessControl.IAccessUser accessUser = (AccessControl.IAccessUser)ServerApplication.NewComponent("Welririx.Core.AccessControl.AccessUser", null, CurrentUser);
+                                if (null != accessUser)
                                 {
                                     string strPassword = "";
                                     strPassword = (string)GetControlValue("ebPassword");
 
-                                    m_accUser.UserName = supApproval.Supervisor.UserName;
-                                    m_accUser.Load();
+                                    accessUser.UserName = supApproval.Supervisor.UserName;
+                                    accessUser.Load();
                                     bool bValidPwd = true;
                                     // ComparePassword's Result is added to the running result, so
                                     // if the comparison itself fails no message is set and no
                                     // refund is made.
-                                    result = result + m_accUser.ComparePassword(strPassword, ref bValidPwd);
+                                    result = result + accessUser.ComparePassword(strPassword, ref bValidPwd);
                                     if (result.IsSuccess)
                                     {
                                         if (!bValidPwd)
@@ -543,22 +543,22 @@ namespace Welririx.CDR.CodeEnforcement
 
             decimal dmRefundableBalance = 0.0M;
 
-            decimal[] a_balTypes = new decimal[(int)CDR.APFeeBalances.COUNT];
+            decimal[] balances = new decimal[(int)CDR.APFeeBalances.COUNT];
             int[] feeKeys = new int[(int)CDR.APFeeBalances.COUNT];
 
-            if (null != a_balTypes && null != fee && null != feeKeys)
+            if (null != balances && null != fee && null != feeKeys)
             {
                 // The fee key goes in the SelectedFees slot, and the result is read back from the
-                // same slot of a_balTypes.
+                // same slot of balances.
                 feeKeys.SetValue(fee.ApplicationFeeKey, (int)CDR.APFeeBalances.SelectedFees);
-                result = fee.Application.GetAllBalances(a_balTypes, CDR.APFeeBalanceFlags.For_Selected_Fees |
+                result = fee.Application.GetAllBalances(balances, CDR.APFeeBalanceFlags.For_Selected_Fees |
                     CDR.APFeeBalanceFlags.Include_Discount_Fees | CDR.APFeeBalanceFlags.Ignore_Refunds,
                     feeKeys, CDR.CDRProductFamily.Case);
                 if (result.IsSuccess)
                 {
-                    if (null != a_balTypes)
+                    if (null != balances)
                     {
-                        dmRefundableBalance = (decimal)a_balTypes.GetValue((int)CDR.APFeeBalances.SelectedFees);
+                        dmRefundableBalance = (decimal)balances.GetValue((int)CDR.APFeeBalances.SelectedFees);
                         dmAvailRefundBal = fee.TotalAmount + dmRefundableBalance;
 
                         SaveStateValue("AvailRefundAmt", dmAvailRefundBal);

@@ -510,7 +510,7 @@ namespace Welririx.CDR.CodeEnforcement
 					if (gs.SelectedRows.Count > 0)
 					{
 						string strDepositTransNo = "DepositTransactionNumber";
-						string strApplicantKey = "ApplicationFeeKey";
+						string strApplicationFeeKey = "ApplicationFeeKey";
 						string strTotalDepositAmount = "TotalDepositAmount";
 						string strRefundDepositAmount = "RefundDepositAmount";
 
@@ -523,7 +523,7 @@ namespace Welririx.CDR.CodeEnforcement
 								{
 									if (updateCell.Column.ID != null)
 									{
-										if (updateCell.Column.Bind.CompareTo(strApplicantKey) == 0)
+										if (updateCell.Column.Bind.CompareTo(strApplicationFeeKey) == 0)
 										{
 											int iKey = int.Parse(updateCell.Value.ToString());
 

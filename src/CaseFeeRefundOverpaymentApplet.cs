@@ -411,16 +411,16 @@ namespace Welririx.CDR.CodeEnforcement
 		/// <returns></returns>
 		private string GetCurrentPage()
 		{
-			string sPreviousPage = "";
+			string sCurrentPage = "";
 			
 			Stack pageNav = (Stack)GetStateValue(m_PageNav);
 
 			if(pageNav != null)
 			{
-				sPreviousPage = (string)pageNav.Peek();
+				sCurrentPage = (string)pageNav.Peek();
 			}
 
-			return sPreviousPage;
+			return sCurrentPage;
 		}
 		
 		#endregion "Navigation"
@@ -442,17 +442,17 @@ namespace Welririx.CDR.CodeEnforcement
 		/// </summary>
 		public void OnFeeRefundPrevious()
 		{
-			string sCurrentPage = "";
 			string sPreviousPage = "";
+			string sPreviousPageUrl = "";
 
 			// Get previous page
-			sCurrentPage = GetPreviousPage();
+			sPreviousPage = GetPreviousPage();
 
 			// Setup URL to page
-			if(sCurrentPage.Length > 0)
+			if(sPreviousPage.Length > 0)
 			{
-				sPreviousPage = PagePath + "/" + sCurrentPage;
-				SetViewPage(sPreviousPage);
+				sPreviousPageUrl = PagePath + "/" + sPreviousPage;
+				SetViewPage(sPreviousPageUrl);
 			}
 		}
 

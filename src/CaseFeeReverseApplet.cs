@@ -227,14 +227,14 @@ namespace Welririx.CDR.CodeEnforcement
 		/// </summary>
 		private string GetPreviousPage()
 		{
-			string sCurrPage = "";
+			string sPreviousPage = "";
 			Stack stPageNav = (Stack)GetStateValue(m_PageNav);
 			if (stPageNav != null)
 			{
 				stPageNav.Pop();
-				sCurrPage = (string)stPageNav.Pop();
+				sPreviousPage = (string)stPageNav.Pop();
 			}
-			return sCurrPage;
+			return sPreviousPage;
 		}
 
 		private string GetCurrentPage()

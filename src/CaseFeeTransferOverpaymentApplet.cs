@@ -256,9 +256,9 @@ namespace Welririx.CDR.CodeEnforcement
 								{
 									// Throws if the cell is not an integer. A key of 1 or less is
 									// ignored, leaving the target case unchanged.
-									int versionKey = int.Parse(cell.Value.ToString());
+									int caseKey = int.Parse(cell.Value.ToString());
 
-									if (versionKey <= 1)
+									if (caseKey <= 1)
 									{
 										break;
 									}
@@ -270,7 +270,7 @@ namespace Welririx.CDR.CodeEnforcement
 										break;
 									}
 
-									objCaseTrans.CaseKey = versionKey;
+									objCaseTrans.CaseKey = caseKey;
 									break;
 								}
 							}

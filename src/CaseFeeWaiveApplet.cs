@@ -269,7 +269,7 @@ namespace Welririx.CDR.CodeEnforcement
 				if (alSelectedFees.Count == 1)
 				{
 					// Enable or Disable the WaivePenalty button
-					bool btnWaivePenalty = Convert.ToBoolean(false);
+					bool enableWaivePenalty = Convert.ToBoolean(false);
 
 					// Instantiate a new Fee
 					IFee fee = NewComponent<IFee>();
@@ -279,9 +279,9 @@ namespace Welririx.CDR.CodeEnforcement
 					// Check to see if this fee has any unpaid penalty
 					if (fee.TotalUnpaidPenaltyAmount > (decimal).0)
 					{
-						btnWaivePenalty = Convert.ToBoolean(true);
+						enableWaivePenalty = Convert.ToBoolean(true);
 					}
-					rRet += Page.AddCommand(new CmdSetInternalButtonDisabled("btnWaivePenalty", !btnWaivePenalty));
+					rRet += Page.AddCommand(new CmdSetInternalButtonDisabled("btnWaivePenalty", !enableWaivePenalty));
 				}
 				else
 				{

@@ -409,11 +409,11 @@ namespace Welririx.CDR.CodeEnforcement
                 #region Concatenate FeeTypeKeys for all fee types
 
                 // Concatenate the fee type keys into one string
-                IFeeTypeCollection m_InspectionCodecoll = (IFeeTypeCollection)CompList.GetByID("FeeTypeCollection");
-                if (m_InspectionCodecoll != null && m_InspectionCodecoll.Count > 0)
+                IFeeTypeCollection feeTypeColl = (IFeeTypeCollection)CompList.GetByID("FeeTypeCollection");
+                if (feeTypeColl != null && feeTypeColl.Count > 0)
                 {
                     // Loop thru all of the fee type objects
-                    foreach (IFeeType ft in m_InspectionCodecoll)
+                    foreach (IFeeType ft in feeTypeColl)
                     {
                         // Concatenate the fee type keys into one string
                         if (ft.FeeTypeKey > 1)
