@@ -27,10 +27,10 @@ namespace Welririx.CDR.CodeEnforcement
         #region Resultcodes
         public struct ResultCodesApplet
         {
-            public static long ComponentIsNull = (long)0;
-            public static long NOTFOUNDControl = (long)1;
+            public static long ComponentIsNull = 0;
+            public static long NOTFOUNDControl = 1;
 
-            public static long FAILEDOperation = (long)2;
+            public static long FAILEDOperation = 2;
         }
         #endregion
 
@@ -764,7 +764,7 @@ namespace Welririx.CDR.CodeEnforcement
 							{
 								if (fCell.Column.ID != null && fCell.Column.Bind.CompareTo("Fee.ApplicationFeeKey") == 0)
 								{
-									int feeKey = Int32.Parse(((object)fCell.Value).ToString());
+									int feeKey = Int32.Parse(fCell.Value.ToString());
 									// Keys of 1 or less are rejected as no fee. Setting res to
 									// NoDataFound stops OnAdjustFeeGridNext from moving to the
 									// detail page.
@@ -1031,7 +1031,7 @@ namespace Welririx.CDR.CodeEnforcement
 			
 			if (fee != null)
 			{
-				string waive = ((object)GetControlValue(@"ddbWaive")).ToString();
+				string waive = GetControlValue(@"ddbWaive").ToString();
 
 				switch (waive)
 				{

@@ -187,7 +187,7 @@ namespace Welririx.CDR.CodeEnforcement
             Boolean HideOption = !(CurrentUser.HasAccess(CaseTypePath)) || !(CurrentUser.HasAccess(StatusPath));
             if (HideOption)
             {
-              DropDownBox ddbWaive = (DropDownBox)FindControl<DropDownBox>(GetDecoratedName("ddbWaive"));
+              DropDownBox ddbWaive = FindControl<DropDownBox>(GetDecoratedName("ddbWaive"));
               if ( ddbWaive != null )
               {
                 string HiddenKey = "" ;

@@ -89,8 +89,8 @@ namespace Welririx.CDR.CodeEnforcement
 
 				// Save the default contact
 				this.SaveStateValue(m_ContactKey, 1);
-				this.SaveStateValue(m_SaveOverpayment, (decimal) 0.0);
-				this.SaveStateValue(m_ActOverpayment, (decimal) 0.0);
+				this.SaveStateValue(m_SaveOverpayment, 0m);
+				this.SaveStateValue(m_ActOverpayment, 0m);
 				this.SaveStateValue(m_SaveRefundKey, 1);
 
 				res = base.SetDefaultValues();
@@ -434,7 +434,7 @@ namespace Welririx.CDR.CodeEnforcement
 		public Result OnRefundOverpaymentClose() 
 		{
 			CompList.Clear();
-			return (this.CloseView(true));
+			return this.CloseView(true);
 		}
 
 		/// <summary>
@@ -491,7 +491,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 				if(feeTrans != null && caseObj != null)
 				{
-					if ((feeTrans.Amount > caseObj.Application.TotalOverpayments) || (feeTrans.Amount < (decimal).001))
+					if ((feeTrans.Amount > caseObj.Application.TotalOverpayments) || (feeTrans.Amount < 0.001m))
 					{
 						SetValidationMessage("ebRefundAmt", "Invalid refund amount");
 						return res;

@@ -181,8 +181,8 @@ namespace Welririx.CDR.CodeEnforcement
 			Result result = Result.Success;
 			try 
 			{
-				int caseKey = ((int) objKey);
-				ICase caseRef = ((ICase) (CompList.GetByID(m_Case)));
+				int caseKey = (int)objKey;
+				ICase caseRef = (ICase)CompList.GetByID(m_Case);
 				caseRef.CaseKey = caseKey;
 				result = caseRef.LoadByKey();
 
@@ -312,18 +312,18 @@ namespace Welririx.CDR.CodeEnforcement
 			bool bValid = ValidatePageControls();
 			if (bValid)
 			{
-				ICase caseRef = ((ICase) (CompList.GetByID(m_Case)));
+				ICase caseRef = (ICase)CompList.GetByID(m_Case);
 
 				// Without the billing license the payment key saved in state is used; with it, the
 				// IPayment loaded in GetSelectedFeePayment is used.
 				if(!CurrentUser.HasPurchasedServerLicense("CDR Billing"))
 				{
-					IFeeTransaction trans = ((IFeeTransaction) (CompList.GetByID(m_FeeTransaction)));
-					IFeePayment pmt = ((IFeePayment) (ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, CurrentUser)));
+					IFeeTransaction trans = (IFeeTransaction)CompList.GetByID(m_FeeTransaction);
+					IFeePayment pmt = (IFeePayment)ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, CurrentUser);
 				
 					if (caseRef != null && trans != null && pmt != null)
 					{
-						pmt.PaymentKey = ((int) (GetStateValue(m_PaymentKey)));
+						pmt.PaymentKey = (int)GetStateValue(m_PaymentKey);
 						// Keys of 1 or less are treated as no payment; 1 is the value saved when
 						// nothing was selected.
 						if (pmt.PaymentKey > 1)
@@ -334,7 +334,7 @@ namespace Welririx.CDR.CodeEnforcement
 				}
 				else
 				{
-					IPayment payment = ((IPayment) (CompList.GetByID(m_Payment)));
+					IPayment payment = (IPayment)CompList.GetByID(m_Payment);
 					// Reverse the fee payment
 					result += caseRef.ReversePaymentBilling(payment);
 				}
@@ -369,7 +369,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 						if(CurrentUser.HasPurchasedServerLicense("CDR Billing"))
 						{
-							IPayment payment = ((IPayment) (CompList.GetByID(m_Payment)));
+							IPayment payment = (IPayment)CompList.GetByID(m_Payment);
 
 							if(payment != null)
 							{
@@ -424,7 +424,7 @@ namespace Welririx.CDR.CodeEnforcement
 			Result result = Result.Success;
 
 			DataSetPager dsPaidFeePayments = null;
-			ICase caseRef = ((ICase) (CompList.GetByID(m_Case)));
+			ICase caseRef = (ICase)CompList.GetByID(m_Case);
 
 			// An application key of 1 or less is treated as having no application, so the grid
 			// stays empty.

@@ -119,8 +119,8 @@ namespace Welririx.CDR.CodeEnforcement
 
 			if (result.IsSuccess)
 			{
-				ICase objCase = ((ICase) (CompList.GetByID(m_Case)));
-				IFeeTransaction objTransaction = ((IFeeTransaction) (CompList.GetByID(m_FeeTransaction)));
+				ICase objCase = (ICase)CompList.GetByID(m_Case);
+				IFeeTransaction objTransaction = (IFeeTransaction)CompList.GetByID(m_FeeTransaction);
 				
 				if (objCase != null && objTransaction != null)
 				{
@@ -142,8 +142,8 @@ namespace Welririx.CDR.CodeEnforcement
 			Result result = Result.Success;
 			try 
 			{
-				int caseKey = ((int) objKey);
-				ICase caseRef = ((ICase) (CompList.GetByID(m_Case)));
+				int caseKey = (int)objKey;
+				ICase caseRef = (ICase)CompList.GetByID(m_Case);
 				caseRef.CaseKey = caseKey;
 				result = caseRef.LoadByKey();
 
@@ -171,9 +171,9 @@ namespace Welririx.CDR.CodeEnforcement
 			Result result = Result.Success;
 			if (ValidatePageControls())
 			{
-				ICase objCase = ((ICase) (CompList.GetByID(m_Case)));
-				IFeeTransaction objTransaction = ((IFeeTransaction) (CompList.GetByID(m_FeeTransaction)));
-				ICase objCaseTrans = ((ICase)(CompList.GetByID(m_CaseTo)));
+				ICase objCase = (ICase)CompList.GetByID(m_Case);
+				IFeeTransaction objTransaction = (IFeeTransaction)CompList.GetByID(m_FeeTransaction);
+				ICase objCaseTrans = (ICase)CompList.GetByID(m_CaseTo);
 
 				if (objCase != null && objTransaction != null && objCaseTrans != null)
 				{
@@ -263,7 +263,7 @@ namespace Welririx.CDR.CodeEnforcement
 										break;
 									}
 
-									ICase objCaseTrans = ((ICase)(CompList.GetByID(m_CaseTo)));
+									ICase objCaseTrans = (ICase)CompList.GetByID(m_CaseTo);
 
 									if (objCaseTrans == null)
 									{

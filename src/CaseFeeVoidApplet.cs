@@ -130,8 +130,8 @@ namespace Welririx.CDR.CodeEnforcement
 			Result result = Result.Success;
 			try 
 			{
-				int caseKey = ((int) objKey);
-				ICase caseRef = ((ICase) (CompList.GetByID(m_Case)));
+				int caseKey = (int)objKey;
+				ICase caseRef = (ICase)CompList.GetByID(m_Case);
 				caseRef.CaseKey = caseKey;
 				result = caseRef.LoadByKey();
 
@@ -174,8 +174,8 @@ namespace Welririx.CDR.CodeEnforcement
 				// FeePayment.PaymentKey cell, and 1 means nothing was selected.
 				if (result.Code != Result.NoDataFound.Code && nPaymentKey > 1)
 				{
-					ICase caseRef = ((ICase) (CompList.GetByID(m_Case)));
-					Welririx.CDR.IFeePayment pmt = ((IFeePayment) (ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, CurrentUser)));
+					ICase caseRef = (ICase)CompList.GetByID(m_Case);
+					Welririx.CDR.IFeePayment pmt = (IFeePayment)ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, CurrentUser);
 				
 					if (caseRef != null && pmt != null)
 					{
@@ -268,7 +268,7 @@ namespace Welririx.CDR.CodeEnforcement
 			Result result = Result.Success;
 
 			DataSetPager dsAwaitingFeePayments = null;
-			ICase caseRef = ((ICase) (CompList.GetByID(m_Case)));
+			ICase caseRef = (ICase)CompList.GetByID(m_Case);
 
 			// An application key of 1 or less is treated as having no application, and only COD
 			// and Shared payments awaiting processing are listed.

@@ -27,7 +27,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 		private const string ISHIDEINAPPLCHECKBOXVISIBLE_STATEVALUEID = "IsHideInApplicationVisible";
 
-		private decimal m_TotalSelectedFees = (decimal).0;
+		private decimal m_TotalSelectedFees = 0m;
 
 		#endregion Fields
 
@@ -269,7 +269,7 @@ namespace Welririx.CDR.CodeEnforcement
 				if (alSelectedFees.Count == 1)
 				{
 					// Enable or Disable the WaivePenalty button
-					bool enableWaivePenalty = Convert.ToBoolean(false);
+					bool enableWaivePenalty = false;
 
 					// Instantiate a new Fee
 					IFee fee = NewComponent<IFee>();
@@ -277,9 +277,9 @@ namespace Welririx.CDR.CodeEnforcement
 					fee.LoadByKey();
 
 					// Check to see if this fee has any unpaid penalty
-					if (fee.TotalUnpaidPenaltyAmount > (decimal).0)
+					if (fee.TotalUnpaidPenaltyAmount > 0m)
 					{
-						enableWaivePenalty = Convert.ToBoolean(true);
+						enableWaivePenalty = true;
 					}
 					rRet += Page.AddCommand(new CmdSetInternalButtonDisabled("btnWaivePenalty", !enableWaivePenalty));
 				}
@@ -390,7 +390,7 @@ namespace Welririx.CDR.CodeEnforcement
 					fee.LoadByKey();
 
 					// Check to see if this fee has unpaid penalty > than a penny
-					if (fee.LineItemKey > 1 && fee.TotalUnpaidPenaltyAmount > (decimal)0.01)
+					if (fee.LineItemKey > 1 && fee.TotalUnpaidPenaltyAmount > 0.01m)
 					{
 						// Waive a single penalty from a lineitem
 						ILineItem lineItem = NewComponent<ILineItem>();
@@ -451,7 +451,7 @@ namespace Welririx.CDR.CodeEnforcement
 				if (gridState != null)
 				{
 					// Reset our total selected fee variable
-					m_TotalSelectedFees = (decimal).0;
+					m_TotalSelectedFees = 0m;
 
 					// Check for the selected rows count
 					if (gridState.SelectedRows.Count > 0)
@@ -479,7 +479,7 @@ namespace Welririx.CDR.CodeEnforcement
 									else if (cell.Column.Bind.CompareTo("Fee.TotalAmount") == 0)
 									{
 										// Create a decimal instance
-										decimal feeSelected = (decimal).0;
+										decimal feeSelected = 0m;
 
 										// Get decimal value from GridState cell
 										feeSelected = decimal.Parse(cell.Value.ToString());
