@@ -50,13 +50,9 @@ namespace Welririx.CDR.CodeEnforcement
       /// </summary>
       private void InitializeComponent()
       {
-         string tmpKey;
-         tmpKey="EditFeeTitle";
-         string tmpResFile;
-         tmpResFile="Welririx.CDR";
          string localizedString = "";
          
-         Welririx.Core.ServerApplication.Strings.LoadStringFromResourceFile(ref localizedString, tmpKey, tmpResFile);
+         Welririx.Core.ServerApplication.Strings.LoadStringFromResourceFile(ref localizedString, "EditFeeTitle", "Welririx.CDR");
          
          base.HeaderTitle = localizedString;
          this.Load += new System.EventHandler(this.Page_Load);

@@ -350,7 +350,6 @@ namespace Welririx.CDR.CodeEnforcement
     public Result OnCaseFeeCreate(params object[] objValues)
     {
       Result res = Result.Success;
-      Result tempResult = Result.Success;
 
       if (ValidatePageControls())
       {
@@ -364,7 +363,6 @@ namespace Welririx.CDR.CodeEnforcement
         }
         ICase c = (ICase)CompList.GetByID(m_Case);
         IFee f = (IFee)CompList.GetByID(m_Fee);
-        string feeGroup = (string)GetControlValue("ebFeeGroup");
 
         if (c != null && f != null && !cmtlength)
         {
@@ -424,7 +422,6 @@ namespace Welririx.CDR.CodeEnforcement
       {
         ICase c = (ICase)CompList.GetByID(m_Case);
         IFee f = (IFee)CompList.GetByID(m_Fee);
-        string feeGroup = (string)GetControlValue("ebFeeGroup");
         string feeCode = (string)GetControlValue("ebFeeCode");
 
         if (c != null && f != null)

@@ -501,10 +501,9 @@ namespace Welririx.CDR.CodeEnforcement
 					if(!CurrentUser.HasPurchasedServerLicense("CDR Billing"))
 					{
 
-						foreach(DictionaryEntry payee in payees)
+						foreach(DictionaryEntry objDictionaryEntry in payees)
 						{
 							IFeePayment objFeePayment = (IFeePayment)(ServerApplication.NewComponent("Welririx.CDR.FeePayment",null,CurrentUser));
-							DictionaryEntry objDictionaryEntry = (DictionaryEntry)payee;
 							
 							if (objFeePayment != null)
 							{
@@ -523,10 +522,9 @@ namespace Welririx.CDR.CodeEnforcement
 					}
 					else
 					{
-						foreach(DictionaryEntry payee in payees)
+						foreach(DictionaryEntry objDictionaryEntry in payees)
 						{
 							IPayment objBillingPayment = (IPayment)(ServerApplication.NewComponent("Welririx.Billing.Payment",null,CurrentUser));
-							DictionaryEntry objDictionaryEntry = (DictionaryEntry)payee;
 							
 							if (objBillingPayment != null)
 							{
@@ -874,10 +872,9 @@ namespace Welririx.CDR.CodeEnforcement
 							// skips this check so an existing escrow payment can be saved again.
 							if (GetStateValue(m_Action).ToString() != "EditPayment" && objPaymentList != null && objPaymentList.Count > 0)
 							{
-								foreach(DictionaryEntry key in objPaymentList)
+								foreach(DictionaryEntry objDictionaryEntry in objPaymentList)
 								{
 									IFeePayment objPaymentEntry = (IFeePayment)ServerApplication.NewComponent("Welririx.CDR.FeePayment",null,CurrentUser);
-									DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
 								
 									if (objPaymentEntry != null)
 									{
@@ -996,10 +993,9 @@ namespace Welririx.CDR.CodeEnforcement
 							ComponentList objPaymentList = (ComponentList)GetStateValue(m_AllPayments);
 							if (GetStateValue(m_Action).ToString() != "EditPayment" && objPaymentList != null && objPaymentList.Count > 0)
 							{
-								foreach(DictionaryEntry key in objPaymentList)
+								foreach(DictionaryEntry objDictionaryEntry in objPaymentList)
 								{
 									IPayment objPaymentEntry = (IPayment)ServerApplication.NewComponent("Welririx.Billing.Payment",null,CurrentUser);
-									DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
 								
 									if (objPaymentEntry != null)
 									{
@@ -1506,7 +1502,7 @@ namespace Welririx.CDR.CodeEnforcement
 						// The case is reloaded inside the transaction so the save and the
 						// LastActivity update work on current data.
 						result = objCase.LoadByKey();
-						if (result.IsSuccess && result.IsSuccess && result.IsSuccess)
+						if (result.IsSuccess)
 						{
 							result += SaveRegularPayments();
 						}
@@ -1948,10 +1944,9 @@ namespace Welririx.CDR.CodeEnforcement
 				int counter = 0;
 				if(!CurrentUser.HasPurchasedServerLicense("CDR Billing"))
 				{
-					foreach(object aDictionary in m_AllPaymentList)
+					foreach(System.Collections.DictionaryEntry objDictionaryEntry in m_AllPaymentList)
 					{
 						IFeePayment objPaymentEntry = (IFeePayment)ServerApplication.NewComponent("Welririx.CDR.FeePayment",null,CurrentUser);
-						System.Collections.DictionaryEntry objDictionaryEntry = (System.Collections.DictionaryEntry)aDictionary;
                     
 						if (objPaymentEntry != null)
 						{
@@ -1969,10 +1964,9 @@ namespace Welririx.CDR.CodeEnforcement
 					{
 						while (counter < count)
 						{
-							foreach(object aDictionary in m_AllPaymentList)
+							foreach(System.Collections.DictionaryEntry objDictionaryEntry in m_AllPaymentList)
 							{
 								IFeePayment objPaymentEntry = (IFeePayment) ServerApplication.NewComponent( "Welririx.CDR.FeePayment", null, CurrentUser );
-								System.Collections.DictionaryEntry objDictionaryEntry = (System.Collections.DictionaryEntry)aDictionary;
 
 								if ( objPaymentEntry != null )
 								{
@@ -1994,10 +1988,9 @@ namespace Welririx.CDR.CodeEnforcement
 				}
 				else
 				{
-					foreach(object aDictionary in m_AllPaymentList)
+					foreach(System.Collections.DictionaryEntry objDictionaryEntry in m_AllPaymentList)
 					{
 						IPayment objPaymentEntry = (IPayment)ServerApplication.NewComponent("Welririx.Billing.Payment",null,CurrentUser);
-						System.Collections.DictionaryEntry objDictionaryEntry = (System.Collections.DictionaryEntry)aDictionary;
                     
 						if (objPaymentEntry != null)
 						{
@@ -2012,10 +2005,9 @@ namespace Welririx.CDR.CodeEnforcement
 					{
 						while (counter < count)
 						{
-							foreach(object aDictionary in m_AllPaymentList)
+							foreach(System.Collections.DictionaryEntry objDictionaryEntry in m_AllPaymentList)
 							{
 								IPayment objPaymentEntry = (IPayment)ServerApplication.NewComponent("Welririx.Billing.Payment", null, CurrentUser );
-								System.Collections.DictionaryEntry objDictionaryEntry = (System.Collections.DictionaryEntry)aDictionary;
 
 								if ( objPaymentEntry != null )
 								{
@@ -2456,10 +2448,9 @@ namespace Welririx.CDR.CodeEnforcement
 			if (m_AllSrcBudgetFeesList != null && m_AllSrcBudgetFeesList.Count > 0 
 				&& m_SrcBgtNoHashTable != null)
 			{
-				foreach (DictionaryEntry key in m_AllSrcBudgetFeesList)
+				foreach (DictionaryEntry objDictionaryEntry in m_AllSrcBudgetFeesList)
 				{
 					IFee objFee = (IFee)ServerApplication.NewComponent("Welririx.CDR.Fee",null,CurrentUser);
-					DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
                     
 					if (objFee != null)
 					{
@@ -2579,10 +2570,9 @@ namespace Welririx.CDR.CodeEnforcement
 			ComponentList objPaymentList = (ComponentList)GetStateValue(m_AllPayments);
 			if (objPaymentList != null)
 			{
-				foreach (DictionaryEntry key in objPaymentList)
+				foreach (DictionaryEntry objDictionaryEntry in objPaymentList)
 				{
 					IFeePayment objPaymentEntry = (IFeePayment)ServerApplication.NewComponent("Welririx.CDR.FeePayment",null,CurrentUser);
-					DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
                     
 					if (objPaymentEntry != null)
 					{
@@ -2648,10 +2638,9 @@ namespace Welririx.CDR.CodeEnforcement
 			ComponentList objPaymentList = (ComponentList)GetStateValue(m_AllPayments);
 			if (objPaymentList != null)
 			{
-				foreach (DictionaryEntry key in objPaymentList)
+				foreach (DictionaryEntry objDictionaryEntry in objPaymentList)
 				{
 					IPayment objPaymentEntry = (IPayment)ServerApplication.NewComponent("Welririx.Billing.Payment",null,CurrentUser);
-					DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
                     
 					if (objPaymentEntry != null)
 					{
@@ -2752,10 +2741,9 @@ namespace Welririx.CDR.CodeEnforcement
 
 				if (objAllPayments != null && objPrevPayment != null)
 				{
-					foreach (DictionaryEntry key in objAllPayments)
+					foreach (DictionaryEntry objDictionaryEntry in objAllPayments)
 					{
 						IFeePayment objPaymentEntry = (IFeePayment)ServerApplication.NewComponent("Welririx.CDR.FeePayment",null,CurrentUser);
-						DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
                     
 						if (objPaymentEntry != null)
 						{
@@ -2775,10 +2763,9 @@ namespace Welririx.CDR.CodeEnforcement
 
 				if (objAllPayments != null && objPrevPayment != null)
 				{
-					foreach (DictionaryEntry key in objAllPayments)
+					foreach (DictionaryEntry objDictionaryEntry in objAllPayments)
 					{
 						IPayment objPaymentEntry = (IPayment)ServerApplication.NewComponent("Welririx.Billing.Payment",null,CurrentUser);
-						DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
                     
 						if (objPaymentEntry != null)
 						{
@@ -2804,10 +2791,9 @@ namespace Welririx.CDR.CodeEnforcement
 			{
 				if(!CurrentUser.HasPurchasedServerLicense("CDR Billing"))
 				{
-					foreach (DictionaryEntry key in m_AllPaymentList)
+					foreach (DictionaryEntry objDictionaryEntry in m_AllPaymentList)
 					{
 						IFeePayment objPaymentEntry = (IFeePayment)ServerApplication.NewComponent("Welririx.CDR.FeePayment",null,CurrentUser);
-						DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
                     
 						if (objPaymentEntry != null)
 						{
@@ -2826,10 +2812,9 @@ namespace Welririx.CDR.CodeEnforcement
 				}
 				else
 				{
-					foreach (DictionaryEntry key in m_AllPaymentList)
+					foreach (DictionaryEntry objDictionaryEntry in m_AllPaymentList)
 					{
 						IPayment objPaymentEntry = (IPayment)ServerApplication.NewComponent("Welririx.Billing.Payment",null,CurrentUser);
-						DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
                     
 						if (objPaymentEntry != null)
 						{
@@ -2861,9 +2846,8 @@ namespace Welririx.CDR.CodeEnforcement
 				IFeePayment objPrevPayment = (IFeePayment)CompList.GetByID(m_FEEPAYMENT);
 				if (m_AllPaymentList != null && m_AllPaymentList.Count > 0 && objPrevPayment != null)
 				{
-					foreach (DictionaryEntry key in m_AllPaymentList)
+					foreach (DictionaryEntry objDictionaryEntry in m_AllPaymentList)
 					{
-						DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
 						if (objDictionaryEntry.Value != null)
 						{
 							IFeePayment objPaymentEntry = (IFeePayment)ServerApplication.NewComponent("Welririx.CDR.FeePayment",null,CurrentUser);
@@ -2885,9 +2869,8 @@ namespace Welririx.CDR.CodeEnforcement
 				IPayment objPrevPayment = (IPayment)CompList.GetByID(m_FEEPAYMENT);
 				if (m_AllPaymentList != null && m_AllPaymentList.Count > 0 && objPrevPayment != null)
 				{
-					foreach (DictionaryEntry key in m_AllPaymentList)
+					foreach (DictionaryEntry objDictionaryEntry in m_AllPaymentList)
 					{
-						DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
 						if (objDictionaryEntry.Value != null)
 						{
 							IPayment objPaymentEntry = (IPayment)ServerApplication.NewComponent("Welririx.Billing.Payment",null,CurrentUser);
@@ -2918,9 +2901,8 @@ namespace Welririx.CDR.CodeEnforcement
 			// get all payments
 			if (m_AllPaymentList != null && m_AllPaymentList.Count > 0)
 			{
-				foreach (DictionaryEntry key in m_AllPaymentList)
+				foreach (DictionaryEntry objDictionaryEntry in m_AllPaymentList)
 				{
-					DictionaryEntry objDictionaryEntry = (DictionaryEntry)key;
 					if (objDictionaryEntry.Value != null)
 					{
 						if(!CurrentUser.HasPurchasedServerLicense("CDR Billing"))

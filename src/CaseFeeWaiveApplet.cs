@@ -166,7 +166,7 @@ namespace Welririx.CDR.CodeEnforcement
 						feeGridState = gridFeeWaive.State;
 
 					// Verify that we have a valid GridState
-					if (feeGridState != null && feeGridState != null)
+					if (feeGridState != null)
 					{
 						GridColumn columnPenalty = null;
 
@@ -258,9 +258,8 @@ namespace Welririx.CDR.CodeEnforcement
 
 			// Parse the Grid and make an array list of the Application Fee Keys the user selected
 			GetSelectedFees(alSelectedFees);
-			string txtControlName = "ebTotalSelectedFees";
 			// The total is set even when nothing is selected; it is then 0.
-			SetControlValue(txtControlName, m_TotalSelectedFees);
+			SetControlValue("ebTotalSelectedFees", m_TotalSelectedFees);
 
 			#region Manage WaivePenalty button Security
 			if (CurrentUser.HasPurchasedServerLicense("CDR Billing"))
