@@ -1200,7 +1200,7 @@ namespace Welririx.CDR.CodeEnforcement
 				if (objFeePayment != null && objFeePayment.PaymentMethod != ApplicationPaymentMethod.None)
 				{
 					// clear extraneous data
-					DateTime dtNull = new DateTime(1, 1, 1);
+					DateTime dtNull = DateTime.MinValue;
 					switch (objFeePayment.PaymentMethod)
 					{
 						case ApplicationPaymentMethod.Cash:
@@ -1257,7 +1257,7 @@ namespace Welririx.CDR.CodeEnforcement
 				IPayment objFeePayment = (IPayment)CompList.GetByID(m_FEEPAYMENT);
 				if (objFeePayment != null && objFeePayment.Method != "None")
 				{
-					DateTime dtNull = new DateTime(1, 1, 1);
+					DateTime dtNull = DateTime.MinValue;
 					switch (objFeePayment.Method)
 					{
 						case "CASH":
