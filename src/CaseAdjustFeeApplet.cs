@@ -122,7 +122,7 @@ namespace Welririx.CDR.CodeEnforcement
 			Result res = Result.Success;
 			try
 			{
-				//Page Navigation RUle
+				//Page Navigation Rule
 				//it works like this, when we reach each page, this page will be added to the stack, we can use pop operation to 
 				//go back to the previous page
 
@@ -741,7 +741,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 		/// <summary>
 		/// Called by OnAdjustFeeGridNext() in this applet
-		/// Get the selected fee for the selected row in the appplication fee
+		/// Get the selected fee for the selected row in the application fee
 		/// </summary>
 		/// <returns></returns>
 		private Result GetSelectedFee()
@@ -921,12 +921,12 @@ namespace Welririx.CDR.CodeEnforcement
 			return res;
 		}
 
-		// Enable/Diable Editable fields.
+		// Enable/Disable Editable fields.
 		public Result EnableEditableFields()
 		{
 			Result res = Result.Success;
 
-            // Get Ajdust check box value
+            // Get Adjust check box value
 			bool adjustFee = GetControlValueContaining<bool>(@"cbAjustFee");
 			bool enableFields = false;
 			bool enableWaive = false;
@@ -995,7 +995,7 @@ namespace Welririx.CDR.CodeEnforcement
 
 			res += this.EnableControl(@"cbAjustFee", bFeeAccess && enableFields);
 
-			// Waive Hide is only appllicable to the CodeEnforcement Case context
+			// Waive Hide is only applicable to the CodeEnforcement Case context
             if (!bHideAccess)
             {
                 // The user does not have the correct permission to have the Waive Hide option so remove it.

@@ -107,7 +107,7 @@ namespace Welririx.CDR.CodeEnforcement
     }
 
     /// <summary>
-    /// Intitialize the CaseFee Create Windows
+    /// Initialize the CaseFee Create Windows
     /// </summary>
     public override Result InitView(object objKey)
     {
@@ -138,7 +138,7 @@ namespace Welririx.CDR.CodeEnforcement
     }
 
     /// <summary>
-    /// Intitialize Applet CaseFeeCreateApplet.
+    /// Initialize Applet CaseFeeCreateApplet.
     /// </summary>
     protected override Result InitialLoad()
     {

@@ -1507,7 +1507,7 @@ namespace Welririx.CDR.CodeEnforcement
 							result += SaveRegularPayments();
 						}
 						// update case to record last activity, which will trigger lastupdated button to
-						// be hilighted in GetButtonCountBatch since that is done BEFORE the update
+						// be highlighted in GetButtonCountBatch since that is done BEFORE the update
 						if (result.IsSuccess)
 						{
 							// The update must come after the payments are saved and before the
@@ -2280,7 +2280,7 @@ namespace Welririx.CDR.CodeEnforcement
 									m_AllSelectedFeesList.Add(objFee, objFee.ApplicationFeeKey.ToString());
 								}
 							}
-							// can't have fees from different accounts selected simultaniously
+							// can't have fees from different accounts selected simultaneously
 							if (nCurrentBillingAccountKey > 0 && objFee.AccountKey != nCurrentBillingAccountKey)
 							{
 								receivedPriorAccountFeeSelect = true;

@@ -280,11 +280,11 @@ namespace Welririx.CDR.CodeEnforcement
 
 							if (refund != null)
 							{
-								// Set refund tranasction number and load
+								// Set refund transaction number and load
 								refund.RefundTransactionNumber = (int)GetStateValue(m_SaveRefundKey);
 								refund.LoadByKey();
 
-								// Populate Refund amount and Refund Transaction Detials
+								// Populate Refund amount and Refund Transaction Details
 								SetControlValue("lbRefundAmt", refund.RefundAmount.ToString());
 								SetControlValue("lbTransNo", refund.RefundTransactionNumber.ToString());
 
@@ -389,7 +389,7 @@ namespace Welririx.CDR.CodeEnforcement
 		/// <summary>
 		/// Gets the Previous page.
 		/// </summary>
-		/// <returns>Previous Page in floware</returns>
+		/// <returns>Previous Page in flow</returns>
 		private string GetPreviousPage()
 		{
 			string sPreviousPage = "";
@@ -463,7 +463,7 @@ namespace Welririx.CDR.CodeEnforcement
 		{
 			Result res = Result.Success;
 
-			// Get cotact key
+			// Get contact key
 			res = GetSelectedApplicant();
 
 			if(res.Code != Result.NoDataFound.Code)

@@ -404,7 +404,7 @@ namespace Welririx.CDR.CodeEnforcement
 		}
 
 		/// <summary>
-		/// Method to performm close processing for the fee waive popup
+		/// Method to perform close processing for the fee waive popup
 		/// </summary>
 		/// <param name="p_objParams"></param>
 		/// <returns></returns>

@@ -85,7 +85,7 @@ namespace Welririx.CDR.CodeEnforcement
                 // Create a string reader
                 StringReader stringReader = null;
 
-                // See if we have the datato work with
+                // See if we have the data to work with
                 if (value.Length > 0)
                 {
                     // Create a string reader and deserialize the property to it
