@@ -146,15 +146,12 @@ namespace Welririx.CDR.CodeEnforcement
                     // shown a message, so recalculation is skipped without a second error.
                     if (myResult.IsSuccess && myResult.Code != Result.NoDataFound.Code)
                     {
+                        myResult = oCase.RecalculateFees(SelectedFeesList);
                         if (myResult.IsSuccess)
                         {
-                            myResult = oCase.RecalculateFees(SelectedFeesList);
-                            if (myResult.IsSuccess)
-                            {
-                                // The view closes only after a successful recalculation; on
-                                // failure the window stays open with the recalculation result.
-                                myResult = OnFeeRecalcClose();
-                            }
+                            // The view closes only after a successful recalculation; on
+                            // failure the window stays open with the recalculation result.
+                            myResult = OnFeeRecalcClose();
                         }
                     }
                 }                
